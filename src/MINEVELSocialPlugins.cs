@@ -12,7 +12,6 @@ using UnityEngine;
 using System.Collections.Generic;
 using System;
 using LitJson;
-using Helpers;
 
 #pragma warning disable 219, 168 // Disabled unused warnings
 

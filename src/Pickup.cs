@@ -62,7 +62,7 @@ public class Pickup : MonoBehaviour
 				return;
 			}
 			this.collected = true;
-			if (this.pickupType == PickupType.Cash)
+			if (this.pickupType == PickupType.Credits)
 			{
 				if (!NGUIhooks.SP.pickupMessageTween.bla.text.Contains(" Cash!"))
 				{

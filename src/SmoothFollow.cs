@@ -114,6 +114,9 @@ public class SmoothFollow : MonoBehaviour {
 		// distance meters behind the target
 		Vector3 wantedCameraPosition = targetPos;
 		wantedCameraPosition -= currentRotation * Vector3.forward * currentCameraMode.distance * distanceCorrect;
-
+		// The height eases by heightDamping toward height above the target
+		wantedCameraPosition.y = Mathf.Lerp(myTrans.position.y, targetPos.y + currentCameraMode.height, currentCameraMode.heightDamping * Time.deltaTime);
+		myTrans.position = wantedCameraPosition;
+		myTrans.LookAt(targetPos + Vector3.up * currentCameraMode.addHeightToTarget);
 	}
 }

@@ -214,7 +214,7 @@ public class Unlocks : MonoBehaviour
 		{
 			float @float = PlayerPrefs.GetFloat("BestTimeLevel_" + Unlocks.trackData[i].legacyHighscoreID, -1f);
 			Unlocks.bestTimes.Add(@float);
-			Unlocks.Medals medals = Unlocks.Medals.none;
+			Unlocks.Medals medals = Unlocks.Medals.None;
 			if (@float > 0f)
 			{
 				if (@float <= Unlocks.trackData[i].goldTime)
@@ -263,12 +263,12 @@ public class Unlocks : MonoBehaviour
 			Achievements.SP.AchieveMedalForLevel(trackData);
 			return medalForLevelAndTime;
 		}
-		return Unlocks.Medals.none;
+		return Unlocks.Medals.None;
 	}
 
 	public static Unlocks.Medals GetMedalForLevelAndTime(int level, float time)
 	{
-		Unlocks.Medals result = Unlocks.Medals.none;
+		Unlocks.Medals result = Unlocks.Medals.None;
 		if (time <= Unlocks.trackData[level].goldTime)
 		{
 			result = Unlocks.Medals.Gold;
@@ -429,7 +429,7 @@ public class Unlocks : MonoBehaviour
 
 	public enum Medals
 	{
-		none,
+		None,
 		Bronze,
 		Silver,
 		Gold

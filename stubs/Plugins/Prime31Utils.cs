@@ -1,0 +1,15 @@
+// Stand-in for Prime31's shared utilities (Prime31.Utils, Prime31.HTTPVerb).
+using UnityEngine;
+
+namespace Prime31
+{
+	public enum HTTPVerb { GET, POST }
+
+	public static class Utils
+	{
+		public static void logObject(object obj)
+		{
+			Debug.Log("Prime31.Utils.logObject " + obj);
+		}
+	}
+}
