@@ -29,7 +29,7 @@ public static class Scenes
 		{
 			string prefab = (string)cars[i.ToString()]["value"]["prefab"]["value"];
 			carPrefabs.Add(prefab);
-			Engine.RegisterPrefab(prefab, CarBody(prefab));
+			Engine.RegisterPrefab(prefab, () => CarBody(prefab));
 		}
 		JsonData levels = settings["levelData"]["value"];
 		List<string> scenes = new List<string>();
@@ -183,8 +183,11 @@ public static class Scenes
 		m.bgImagePlane = Renderer("BgImagePlane", menu.transform, "Diffuse").transform;
 		m.bgImagePlane2 = Renderer("BgImagePlane2", menu.transform, "Diffuse").transform;
 		m.bgDotted = Renderer("BgDotted", menu.transform, "Diffuse").transform;
-		m.camCalculate_Target = Make("CamCalculate_Target", menu.transform).transform;
-		m.camCalculate_RotateRoot = Make("CamCalculate_RotateRoot", menu.transform).transform;
+		// The car screen's camera follows a target orbiting the car's height.
+		m.camCalculate_RotateRoot = Make("CamCalculate_RotateRoot", null).transform;
+		m.camCalculate_RotateRoot.position = new Vector3(0, 0.5f, 0);
+		m.camCalculate_Target = Make("CamCalculate_Target", m.camCalculate_RotateRoot).transform;
+		m.camCalculate_Target.localPosition = new Vector3(0, 0, -8);
 		
 		MainMenuCarSpawner spawner = menu.GetComponent<MainMenuCarSpawner>();
 		spawner.rotators = new Transform[carPrefabs.Count];
@@ -332,7 +335,7 @@ public static class Scenes
 		Message("PickupMessage", hud).AddComponent<PickupMessageTween>();
 		h.pickupMessageTween = hud.FindChild("PickupMessage").GetComponent<PickupMessageTween>();
 		FillBlanks(ui);
-		h.photoTexture.material.mainTexture = h.speedCamRenderTexture;
+		h.photoTexture.material = new Material(Shader.Find("Diffuse")) { mainTexture = h.speedCamRenderTexture };
 		
 		FillBlanks(cam);
 	}

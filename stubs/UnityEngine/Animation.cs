@@ -151,7 +151,16 @@ namespace UnityEngine
 				AddKey(k);
 		}
 
-		public Keyframe[] keys { get { return list.ToArray(); } set { list = new List<Keyframe>(); foreach (Keyframe k in value) AddKey(k); } }
+		public Keyframe[] keys
+		{
+			get { return list.ToArray(); }
+			set
+			{
+				list = new List<Keyframe>();
+				foreach (Keyframe k in value)
+					AddKey(k);
+			}
+		}
 
 		public int length { get { return list.Count; } }
 

@@ -4,6 +4,8 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Reflection;
 
+#pragma warning disable SYSLIB0050 // the Serializable/NotSerialized flags say what Unity would copy
+
 namespace UnityEngine
 {
 	public class YieldInstruction
@@ -654,6 +656,8 @@ namespace UnityEngine
 
 		internal static Object Clone(Object original, bool posed, Vector3 position, Quaternion rotation)
 		{
+			if (original == null)
+				throw new ArgumentException("The Object you want to instantiate is null.");
 			GameObject src = original as GameObject;
 			if (src == null && original is Component)
 				src = ((Component)original).go;
@@ -720,7 +724,7 @@ namespace UnityEngine
 					object v = f.GetValue(target);
 					if (v == null || f.FieldType.IsPrimitive || v is string)
 						continue;
-					bool serialized = (f.IsPublic || f.IsDefined(typeof(SerializeField), true)) && !f.IsDefined(typeof(NonSerializedAttribute), false);
+					bool serialized = (f.IsPublic || f.IsDefined(typeof(SerializeField), true)) && (f.Attributes & FieldAttributes.NotSerialized) == 0;
 					object n = Remap(v, map, serialized, depth);
 					if (!ReferenceEquals(n, v))
 						f.SetValue(target, n);
@@ -766,7 +770,7 @@ namespace UnityEngine
 				ConstructorInfo ci = t.GetConstructor(new Type[] { from });
 				return ci != null ? ci.Invoke(new object[] { v }) : v;
 			}
-			if (serialized && t.IsClass && t.IsDefined(typeof(SerializableAttribute), false) && t.Assembly == typeof(Engine).Assembly && !(v is Delegate))
+			if (serialized && t.IsClass && (t.Attributes & TypeAttributes.Serializable) != 0 && !(t.Namespace ?? "").StartsWith("System") && !(v is Delegate))
 			{
 				object c = memberwiseClone.Invoke(v, null);
 				RemapFields(c, t, map, depth + 1);

@@ -36,10 +36,9 @@ namespace UnityEngine
 
 		public override bool Equals(object o)
 		{
-			Object other = o as Object;
-			if (o != null && (object)other == null)
-				return false;
-			return this == other;
+			if (o == null)
+				return destroyed;
+			return ReferenceEquals(this, o);
 		}
 
 		public override int GetHashCode()

@@ -152,8 +152,9 @@ namespace UnityEngine
 			return b;
 		}
 
-		// Overlap of two boxes over their six face axes: the smallest penetration, its axis (pointing from b to a)
-		// and the penetration along a's world up axis for stepping onto low surfaces.
+		// Overlap of two boxes over their six face axes: the smallest penetration and the axis to push a out along
+		// (its side taken from a's centre before this step). A push up of at most 0.05 is preferred, so that a body
+		// steps onto low surfaces and over seams between ground boxes instead of being stopped by their sides.
 		static float Overlap(Box a, Box b, Vector3 prevA, out Vector3 normal)
 		{
 			float best = float.MaxValue;
