@@ -208,7 +208,7 @@ public static class Scenes
 	/// One plain straight course, laid ahead of the car in the direction it drives (backwards in
 	/// reverse mode): ground and edge walls, ten waypoints 100 m apart ending in the finish,
 	/// checkpoints, pickups, a speed camera, a toilet, terrain, a death trigger, the minimap
-	/// markers and the skid marks; then the game prefab and the player car.
+	/// markers, the skid marks and a jump; then the game prefab and the player car.
 	/// </summary>
 	static void Track()
 	{
@@ -247,6 +247,9 @@ public static class Scenes
 		Make("WorldPosForLocator1", null).transform.position = new Vector3(-100, 0, -1300);
 		Make("WorldPosForLocator2", null).transform.position = new Vector3(100, 0, 1300);
 		Make("Skidmarks", null, typeof(MeshFilter), typeof(MeshRenderer), typeof(Skidmarks));
+		// A jump on the left half of the road: a plank rising 10 degrees from the road to 3.5 m.
+		GameObject ramp = Box("Ramp", new Vector3(-8.5f, 1.74f - 0.49f, dir * 290), new Vector3(13, 1, 20), false);
+		ramp.transform.rotation = Quaternion.Euler(-10, dir > 0 ? 0 : 180, 0);
 		
 		GamePrefab();
 		PlayerCar();
@@ -281,9 +284,9 @@ public static class Scenes
 	/// </summary>
 	static void GamePrefab()
 	{
-		GameObject game = Make("GamePrefab", null, typeof(AudioSource));
+		GameObject game = Make("GamePrefab", null, typeof(AudioSource), typeof(MINEVELSocialPlugins));
 		game.GetComponent<AudioSource>().loop = true;
-		GameObject cam = Make("Main Camera", game.transform, typeof(Camera), typeof(AudioSource), typeof(AudioListener), typeof(GameGUI), typeof(CarCamera), typeof(TutorialGUI), typeof(Achievements), typeof(MINEVELSocialPlugins));
+		GameObject cam = Make("Main Camera", game.transform, typeof(Camera), typeof(AudioSource), typeof(AudioListener), typeof(GameGUI), typeof(CarCamera), typeof(TutorialGUI), typeof(Achievements));
 		cam.tag = "MainCamera";
 		cam.GetComponent<CarCamera>().enabled = false;
 		cam.GetComponent<GameGUI>().introSource = Make("Intro", cam.transform, typeof(AudioSource)).GetComponent<AudioSource>();
@@ -309,6 +312,7 @@ public static class Scenes
 		Make("ChangeCamera", topLeft, typeof(UISprite));
 		GameObject countdown = Make("Countdown", hud, typeof(UITexture), typeof(AudioSource), typeof(CountdownHUD));
 		FillBlanks(countdown);
+		countdown.GetComponent<UITexture>().enabled = false;
 		
 		h.pauseScreen = Make("PauseScreen", ui.transform, typeof(UIPanel)).GetComponent<UIPanel>();
 		Transform pause = h.pauseScreen.transform;
@@ -325,8 +329,10 @@ public static class Scenes
 		h.finishScreen2Retry = Make("Retry2", h.finishScreen.transform);
 		h.bottomLeftButtons = Make("BottomLeftButtons", hud, typeof(UISprite));
 		h.centerLabel = Make("CenterLabel", hud).transform;
-		h.textMessage = Make("TextMessage", ui.transform, typeof(UILabel)).transform;
-		h.textMessage.gameObject.SetActive(false);
+		// The centre message is a prefab: each SetCenterText shows a copy of it.
+		GameObject message = Make("TextMessage", null, typeof(UILabel));
+		Engine.RegisterPrefab("TextMessage", message);
+		h.textMessage = message.transform;
 		h.AchievementTransform = Make("Achievement", hud).transform;
 		h.AchievementText = Make("AchievementText", h.AchievementTransform, typeof(UILabel)).GetComponent<UILabel>();
 		h.fireWorksAnchors = new Transform[] { Make("FireWorksAnchor1", hud).transform, Make("FireWorksAnchor2", hud).transform };
@@ -335,6 +341,9 @@ public static class Scenes
 		Message("PickupMessage", hud).AddComponent<PickupMessageTween>();
 		h.pickupMessageTween = hud.FindChild("PickupMessage").GetComponent<PickupMessageTween>();
 		FillBlanks(ui);
+		// The minimap's corners: the sprites at the world markers' places.
+		h.Locator1.transform.localPosition = new Vector3(-100, -100, 0);
+		h.Locator2.transform.localPosition = new Vector3(100, 100, 0);
 		h.photoTexture.material = new Material(Shader.Find("Diffuse")) { mainTexture = h.speedCamRenderTexture };
 		
 		FillBlanks(cam);

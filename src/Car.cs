@@ -155,8 +155,10 @@ public class Car : MonoBehaviour
 	
 	void UpdateDrift(Vector3 velocity, float dt)
 	{
+		// Off the heading the car drives along: backwards when reversing.
 		Vector3 flat = new Vector3(velocity.x, 0, velocity.z);
-		bool sliding = grounded && GetCarSpeed() > 30 && Vector3.Angle(flat, transform.forward) > 15;
+		Vector3 heading = Vector3.Dot(velocity, transform.forward) < 0 ? -transform.forward : transform.forward;
+		bool sliding = grounded && GetCarSpeed() > 30 && Vector3.Angle(flat, heading) > 15;
 		if(sliding)
 		{
 			if(!drifting)

@@ -257,8 +257,9 @@ public class Unlocks : MonoBehaviour
 		}
 		Unlocks.AddToRankedList(level, time);
 		Unlocks.Medals medalForLevelAndTime = Unlocks.GetMedalForLevelAndTime(level, time);
-		if (Unlocks.medals[level] != medalForLevelAndTime)
+		if (medalForLevelAndTime > Unlocks.medals[level])
 		{
+			Unlocks.getMedalCount += medalForLevelAndTime - Unlocks.medals[level];
 			Unlocks.medals[level] = medalForLevelAndTime;
 			Achievements.SP.AchieveMedalForLevel(trackData);
 			return medalForLevelAndTime;

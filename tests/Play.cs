@@ -20,6 +20,9 @@ public static class Play
 		MainMenu.skipToState = MainMenu.MainMenuState.main;
 		MINEVELSocialPlugins.challengeTrack0Format = -1;
 		Speedlight.flashedSpeed = 0;
+		NGUIhooks.hadBestTimeAndGold = false;
+		MainMenu.viewNextTrack = false;
+		PlayerPrefs.SetInt("UnlockedCar_0", 1); // as Unlocks' static constructor does on a fresh start
 		Application.platform = platform;
 		if(tutorialDone)
 			PlayerPrefs.SetInt("finsihedTutorial", 1);

@@ -55,8 +55,12 @@ namespace UnityEngine
 			}
 		}
 
+		// host: the clip of the last PlayOneShot, as no sound is heard
+		public AudioClip lastOneShot;
+
 		public void PlayOneShot(AudioClip clip, float volumeScale = 1f)
 		{
+			lastOneShot = clip;
 		}
 	}
 }

@@ -622,6 +622,7 @@ namespace UnityEngine
 			foreach (GameObject g in objects.ToArray())
 				if (!g.destroyed && g.transform._parent == null)
 					WakeTree(g);
+			RunDestroys();
 			if (op != null)
 			{
 				op.progress = 1;

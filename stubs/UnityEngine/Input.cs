@@ -83,6 +83,8 @@ namespace UnityEngine
 			Array.Copy(hostMouse, mouse, 3);
 			frameMousePosition = hostMousePosition;
 			inputString = pendingString;
+			if (keys.Contains(KeyCode.Backspace) && !lastKeys.Contains(KeyCode.Backspace))
+				inputString += "\b";
 			pendingString = "";
 			frameTouches = (Touch[])hostTouches.Clone();
 		}

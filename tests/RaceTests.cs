@@ -1,0 +1,512 @@
+// The race's jobs, played on the example's course: countdown, driving, checkpoints, pickups,
+// crashes, drift and airtime, the speed camera, the finish, pause, minimap, sharing, challenges.
+using System;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+public class RaceTests
+{
+	/// <summary>
+	/// Boots to the main menu, picks the first car and loads the track as MainMenu does, then runs
+	/// until the track is up (the countdown begins 1 s after it loads).
+	/// </summary>
+	static void ToTrack(string scene = "Coast", RuntimePlatform platform = RuntimePlatform.LinuxPlayer, bool tutorialDone = true)
+	{
+		Play.Boot(platform, tutorialDone);
+		MainMenuCarSpawner.SP.SelectCar(0);
+		KillScene.PrepareLoadLevel(scene);
+		while(Application.loadedLevelName != scene)
+			Engine.Step();
+		Engine.Step();
+	}
+	
+	static void Hold(KeyCode key, bool down)
+	{
+		Input.SetKey(key, down);
+	}
+	
+	static string Log(Action play)
+	{
+		TextWriter old = Console.Out;
+		StringWriter log = new StringWriter();
+		Console.SetOut(log);
+		try
+		{
+			play();
+		}
+		finally
+		{
+			Console.SetOut(old);
+		}
+		return log.ToString();
+	}
+	
+	static string Labels()
+	{
+		return string.Join("\n", ((UILabel[])UnityEngine.Object.FindObjectsOfType(typeof(UILabel))).Where(l => l.enabled && l.text != "").Select(l => l.name + ": " + l.text));
+	}
+	
+	/// <summary>
+	/// Drives as a player would: throttle held, steering toward the lane x, frame by frame until
+	/// the car passes z or the time runs out.
+	/// </summary>
+	static void DriveTo(float x, float z, float seconds = 60)
+	{
+		Input.SetKey(KeyCode.UpArrow, true);
+		for(int i = 0; i < seconds * 60 && PlayerCar.SP.transform.position.z < z; i++)
+		{
+			Transform car = PlayerCar.SP.transform;
+			float want = Mathf.Clamp((x - car.position.x) * 0.04f, -0.3f, 0.3f);
+			Input.SetKey(KeyCode.RightArrow, car.forward.x < want - 0.02f);
+			Input.SetKey(KeyCode.LeftArrow, car.forward.x > want + 0.02f);
+			Engine.Step();
+		}
+		Input.SetKey(KeyCode.RightArrow, false);
+		Input.SetKey(KeyCode.LeftArrow, false);
+	}
+	
+	static string Center()
+	{
+		return string.Join("|", ((UILabel[])UnityEngine.Object.FindObjectsOfType(typeof(UILabel))).Where(l => l.name == "TextMessage(Clone)").Select(l => l.text));
+	}
+	
+	static void Upgrade(int level)
+	{
+		CarStats car = Unlocks.GetCarStats(0);
+		car.minTopspeed = car.minAccel = car.minHandling = car.minNitro = level;
+	}
+	
+	[Fact]
+	public void RaceStartCountsDownThenRunsTimerMusicGhostAndNitro()
+	{
+		ToTrack();
+		UITexture tex = CountdownHUD.SP.GetComponent<UITexture>();
+		Assert.False(tex.enabled);
+		string[] steps = { "mat_3", "mat_2", "mat_1", "mat_GO" };
+		Engine.Run(1.05f);
+		foreach(string step in steps)
+		{
+			Assert.Equal(step, tex.material.name);
+			Assert.Equal(step == "mat_GO" ? "beepend" : "beep", CountdownHUD.SP.audio.lastOneShot.name);
+			Assert.Equal(step == "mat_GO", GameGUI.SP.raceStarted);
+			Engine.Run(1);
+		}
+		Assert.StartsWith("00:01.0", NGUIhooks.SP.timeLabel.text);
+		AudioSource music = GameGUI.SP.transform.parent.audio;
+		Assert.True(music.isPlaying && music.clip.name.StartsWith("Loop 0"));
+		// The ghost left the car's place and follows the recording scaled to bronze (30 s to 45 s).
+		Engine.Run(9);
+		Assert.InRange(GhostCar.SP.transform.position.z, 120, 140);
+		Assert.Equal(0.22222f, NGUIhooks.SP.nitroBar.fillAmount, 3);
+		Assert.Equal(100 / 223f, NGUIhooks.SP.nitroBarLocked.fillAmount, 3);
+		Assert.Empty(Engine.exceptions);
+	}
+	
+	[Fact]
+	public void TutorialRaceWaitsForContinueThatFinishesTheTutorial()
+	{
+		ToTrack(tutorialDone: false);
+		Tutorial.state = TutorialState.InGameAwaitFinish;
+		Application.LoadLevel("Coast");
+		Engine.Run(6);
+		Assert.False(GameGUI.SP.raceStarted);
+		Assert.True(Play.Shows("Last things before you start racing:"));
+		Play.Click(512, 565);
+		Assert.Equal(1, PlayerPrefs.GetInt("finsihedTutorial"));
+		Engine.Run(4);
+		Assert.True(GameGUI.SP.raceStarted);
+	}
+	
+	[Fact]
+	public void DrivingFollowsArrowsAndSpaceSpendsNitro()
+	{
+		ToTrack();
+		Engine.Run(4.1f);
+		Play.Key(KeyCode.UpArrow, 3);
+		Assert.InRange(int.Parse(NGUIhooks.SP.speedLabel.text.Split(' ')[0]), 50, 80);
+		Play.Key(KeyCode.LeftArrow, 0.3f);
+		Assert.True(PlayerCar.SP.transform.forward.x < -0.1f);
+		Play.Key(KeyCode.RightArrow, 0.6f);
+		Assert.True(PlayerCar.SP.transform.forward.x > 0.1f);
+		Play.Key(KeyCode.DownArrow, 5);
+		Assert.True(Vector3.Dot(PlayerCar.SP.rigidbody.velocity, PlayerCar.SP.transform.forward) < -1);
+		float boost = GameGUI.SP.boostLeft;
+		Hold(KeyCode.Space, true);
+		Engine.Run(1);
+		Assert.Equal(boost - 10, GameGUI.SP.boostLeft, 1);
+		Assert.True(NGUIhooks.SP.flamesLeft.enabled);
+		Engine.Run(2);
+		Assert.Equal(0, GameGUI.SP.boostLeft);
+		Assert.False(NGUIhooks.SP.flamesLeft.enabled);
+	}
+	
+	[Fact]
+	public void TopSpeedGrowsWithTheUpgradeLevel()
+	{
+		int[] speeds = new int[2];
+		for(int i = 0; i < 2; i++)
+		{
+			ToTrack();
+			Upgrade(i == 0 ? 1 : 9);
+			Application.LoadLevel("Coast");
+			Engine.Run(4.1f);
+			Play.Key(KeyCode.UpArrow, 12);
+			speeds[i] = int.Parse(NGUIhooks.SP.speedLabel.text.Split(' ')[0]);
+		}
+		Assert.Equal(130, speeds[0]);
+		Assert.Equal(210, speeds[1]);
+	}
+	
+	[Fact]
+	public void PerfectStartOnlyForThrottleHeldFromJustBeforeTheOne()
+	{
+		foreach(float early in new float[] { 1.25f, 2f, 0.5f })
+		{
+			ToTrack();
+			Engine.Run(4 - early);
+			Hold(KeyCode.UpArrow, true);
+			Engine.Run(early + 0.1f);
+			Assert.Equal(early == 1.25f, Car.SP.superStart);
+			Engine.Run(2);
+			Assert.False(Car.SP.superStart);
+		}
+	}
+	
+	[Fact]
+	public void StuckCarAsksForResetOnDesktopAndRespawnsOnAndroid()
+	{
+		foreach(RuntimePlatform platform in new RuntimePlatform[] { RuntimePlatform.LinuxPlayer, RuntimePlatform.Android })
+		{
+			ToTrack(platform: platform);
+			Engine.Run(4.1f);
+			DriveTo(0, 120);
+			Hold(KeyCode.RightArrow, true);
+			Engine.Run(3);
+			Hold(KeyCode.RightArrow, false);
+			Assert.True(PlayerCar.SP.transform.position.x > 12);
+			Engine.Run(1);
+			if(platform == RuntimePlatform.Android)
+			{
+				Assert.InRange(PlayerCar.SP.transform.position.z, 106, 107);
+				Assert.Equal(0, PlayerCar.SP.transform.position.x, 1);
+				continue;
+			}
+			Assert.Equal("Press R to reset", NGUIhooks.SP.pickupMessageTween.bla.text);
+			Play.Key(KeyCode.R);
+			Assert.Equal(106, PlayerCar.SP.transform.position.z, 1);
+			Assert.Equal(0, PlayerCar.SP.transform.position.x, 1);
+			Assert.Equal(Vector3.forward, PlayerCar.SP.transform.forward);
+		}
+	}
+	
+	[Fact]
+	public void CSwitchesToTheMountedCameraAndBack()
+	{
+		ToTrack();
+		Engine.Run(5);
+		Play.Key(KeyCode.C);
+		Assert.False(CarCamera.SP.enabled);
+		Assert.Equal(0, PlayerPrefs.GetInt("cameraOptionEnableMove"));
+		Assert.Equal(PlayerCar.SP.transform.FindChild("Camera").position, Camera.main.transform.position);
+		Play.Key(KeyCode.C);
+		Assert.True(CarCamera.SP.enabled);
+		Assert.Equal(1, PlayerPrefs.GetInt("cameraOptionEnableMove"));
+	}
+	
+	[Fact]
+	public void CheckpointsShowGhostGapWrongWayAndFinish()
+	{
+		ToTrack();
+		Engine.Run(4.1f);
+		DriveTo(0, 360);
+		Assert.Matches(@"^00:1\d\.\d\d\n\[00FF00\]-\d\.\d\d$", Center());
+		Assert.Equal("checkpointSound", GameGUI.SP.audio.lastOneShot.name);
+		DriveTo(0, 1010);
+		Assert.True(GameGUI.SP.HaveFinished());
+		
+		ToTrack();
+		Engine.Run(4.1f);
+		DriveTo(0, 115);
+		Hold(KeyCode.UpArrow, false);
+		Hold(KeyCode.DownArrow, true);
+		while(Vector3.Dot(PlayerCar.SP.rigidbody.velocity, PlayerCar.SP.transform.forward) > 0)
+			Engine.Step();
+		Hold(KeyCode.DownArrow, false);
+		Hold(KeyCode.UpArrow, true);
+		Hold(KeyCode.LeftArrow, true);
+		while(PlayerCar.SP.transform.forward.z > -0.9f)
+			Engine.Step();
+		Hold(KeyCode.LeftArrow, false);
+		Assert.False(NGUIhooks.SP.wrongWay.enabled);
+		Engine.Run(3);
+		Assert.True(NGUIhooks.SP.wrongWay.enabled);
+	}
+	
+	[Fact]
+	public void PickupsPayCashNitroAndKeepTheSpecial()
+	{
+		ToTrack();
+		Engine.Run(4.1f);
+		Hold(KeyCode.Space, true);
+		DriveTo(0, 125);
+		Assert.Equal("+20 Cash!", NGUIhooks.SP.pickupMessageTween.bla.text);
+		Hold(KeyCode.Space, false);
+		float boost = GameGUI.SP.boostLeft;
+		DriveTo(0, 140);
+		Assert.Equal("+40 Cash!", NGUIhooks.SP.pickupMessageTween.bla.text);
+		Assert.Equal("40", NGUIhooks.SP.creditsLabel.text);
+		DriveTo(0, 175);
+		Assert.Equal("Extra nitro!", NGUIhooks.SP.pickupMessageTween.bla.text);
+		Assert.Equal(Mathf.Min(boost + 8, GameGUI.SP.boostMax), GameGUI.SP.boostLeft, 2);
+		DriveTo(0, 235);
+		Assert.Equal("Found special pick up 1/20", NGUIhooks.SP.pickupMessageTween.bla.text);
+		NGUIhooks.SP.SendMessage("PauseScreenBTN_Restart");
+		Engine.Run(1);
+		Assert.NotNull(GameObject.Find("PickupCredits"));
+		Assert.Null(GameObject.Find("PickupSpecial"));
+	}
+	
+	[Fact]
+	public void CrashesSoundPushFailDriftCountToiletsAndRespawn()
+	{
+		ToTrack();
+		Engine.Run(4.1f);
+		DriveTo(0, 140);
+		Hold(KeyCode.RightArrow, true);
+		SoundController.SP.audio.lastOneShot = null;
+		while(NGUIhooks.SP.driftMessageText.text == "" || SoundController.SP.audio.lastOneShot == null)
+			Engine.Step();
+		Hold(KeyCode.RightArrow, false);
+		Engine.Step();
+		Assert.Equal("crashSound", SoundController.SP.audio.lastOneShot.name);
+		Assert.True(PlayerCar.SP.rigidbody.velocity.x < 0);
+		Engine.Run(2);
+		Assert.StartsWith("Drift ", NGUIhooks.SP.driftMessageText.text);
+		Assert.Equal("40", NGUIhooks.SP.creditsLabel.text);
+		
+		ToTrack();
+		Engine.Run(4.1f);
+		DriveTo(10, 756.5f, 40);
+		Engine.Run(0.2f);
+		Assert.Equal("1 Toilet down!", NGUIhooks.SP.pickupMessageTween.bla.text);
+		Play.Key(KeyCode.R);
+		DriveTo(-10, 855.5f, 30);
+		Engine.Run(0.2f);
+		Assert.InRange(PlayerCar.SP.transform.position.z, 806, 820);
+		DriveTo(10, 894.5f, 30);
+		Engine.Run(0.2f);
+		Assert.InRange(PlayerCar.SP.transform.position.z, 806, 830);
+	}
+	
+	[Fact]
+	public void DriftAndAirtimePayPointsAndAchievements()
+	{
+		ToTrack();
+		Engine.Run(4.1f);
+		DriveTo(8, 160);
+		Play.Key(KeyCode.LeftArrow, 0.8f);
+		Play.Key(KeyCode.RightArrow, 0.8f);
+		Engine.Run(2.5f);
+		Assert.InRange(int.Parse(NGUIhooks.SP.creditsLabel.text) - 40, 51, 200);
+		Assert.True(Achievements.GotAchievement(Achievements.Achievement.Achievement_Drift_50));
+		DriveTo(-8.5f, 285);
+		int credits = int.Parse(NGUIhooks.SP.creditsLabel.text);
+		DriveTo(-8.5f, 310);
+		Assert.StartsWith("Airtime ", NGUIhooks.SP.driftMessageText.text);
+		Engine.Run(2);
+		int air = int.Parse(NGUIhooks.SP.driftMessageText.text.Substring(8));
+		Assert.InRange(air, 101, 250);
+		Assert.Equal((credits + air).ToString(), NGUIhooks.SP.creditsLabel.text);
+		Assert.True(Achievements.GotAchievement(Achievements.Achievement.Achievement_Airtime_100));
+	}
+	
+	[Fact]
+	public void SpeedCameraFlashesAndReportsTheSpeed()
+	{
+		ToTrack();
+		Engine.Run(4.1f);
+		DriveTo(0, 510);
+		Assert.EndsWith("|You got caught speeding at 130 km/h!", Center());
+		Assert.True(NGUIhooks.SP.photoTexture.enabled);
+		Assert.False(Achievements.GotAchievement(Achievements.Achievement.Achievement_SpeedCamera250));
+	}
+	
+	[Fact]
+	public void SpeedCameraSaysTooSlowAtHundredAndAchievesAt250()
+	{
+		ToTrack();
+		Engine.Run(4.1f);
+		Play.Key(KeyCode.UpArrow, 4);
+		while(PlayerCar.SP.transform.position.z < 505)
+			Engine.Step();
+		Engine.Run(0.3f);
+		Assert.Matches(@"\|You got caught driving too slow at \d\d km/h!$", Center());
+		
+		ToTrack();
+		Upgrade(9);
+		Application.LoadLevel("Coast");
+		Engine.Run(4.1f);
+		Hold(KeyCode.Space, true);
+		DriveTo(0, 510);
+		Engine.Run(0.3f);
+		Assert.True(Speedlight.flashedSpeed >= 250);
+		Assert.True(Achievements.GotAchievement(Achievements.Achievement.Achievement_SpeedCamera250));
+	}
+	
+	[Fact]
+	public void FinishPaysCreditsShowsMedalAndOpensNextTrack()
+	{
+		ToTrack();
+		Engine.Run(4.1f);
+		DriveTo(0, 1010);
+		Engine.Run(20);
+		TrackData track = Unlocks.GetCurrentTrack();
+		float best = Unlocks.GetBestTimeForLevel(track);
+		Assert.InRange(best, 28, 35);
+		Assert.Equal(Unlocks.Medals.Silver, Unlocks.GetMedalForLevel(track.ID));
+		Assert.Equal(best, Unlocks.GetLocalTop10(track)[0].time, 2);
+		Assert.Equal("medal_silver", NGUIhooks.SP.FinishScreen_MedalSprite.spriteName);
+		Assert.True(NGUIhooks.SP.FinishScreen_BestTime.enabled);
+		int credits = 40 + 130 + Unlocks.GetTotalCreditsForMEdalAndLevel(track.ID, Unlocks.Medals.Silver, Unlocks.Medals.None);
+		Assert.Equal(credits, PlayerPrefs.GetInt("PlayerCredits"));
+		Assert.Equal(credits.ToString("N0"), NGUIhooks.SP.FinishScreen_TotalCredits.text);
+		Assert.True(MainMenu.viewNextTrack);
+		NGUIhooks.SP.SendMessage("FinishScreenBTN_TrackSelectNext");
+		Engine.Run(3);
+		Assert.Equal(1, Application.loadedLevel);
+		Engine.Step();
+		Assert.True(Play.Shows("TOP SPEED"));
+	}
+	
+	[Fact]
+	public void GoldOnTheLastTrackGivesGoldAndAllLevelsAchievements()
+	{
+		ToTrack();
+		for(int i = 1; i < Unlocks.GetTotalAvailableTracks(); i++)
+			Unlocks.SubmitNewTime(i, 1);
+		Upgrade(9);
+		Application.LoadLevel("Coast");
+		Engine.Run(4.1f);
+		DriveTo(0, 1010);
+		Engine.Run(1);
+		Assert.Equal(Unlocks.Medals.Gold, Unlocks.GetMedalForLevel(0));
+		Assert.True(Achievements.GotAchievement(Achievements.Achievement.Achievement_GoldMedal_0));
+		Assert.True(Achievements.GotAchievement(Achievements.Achievement.Achievement_AllLevelsGold));
+		Assert.False(MainMenu.viewNextTrack);
+	}
+	
+	[Fact]
+	public void PauseStopsTimeAndItsButtonsContinueRestartQuitAndToggle()
+	{
+		ToTrack(platform: RuntimePlatform.Android);
+		Engine.Run(5);
+		Play.Key(KeyCode.Escape);
+		Assert.Equal(0, Time.timeScale);
+		Assert.True(NGUIhooks.SP.pauseScreen.gameObject.activeSelf);
+		Assert.Equal(0.25f, AudioListener.volume);
+		NGUIhooks.SP.SendMessage("SoundToggle", false);
+		Assert.Equal(0, AudioListener.volume);
+		NGUIhooks.SP.SendMessage("SoundToggle", true);
+		NGUIhooks.SP.SendMessage("ControlsToggleSetTilt", true);
+		Assert.False(CarInput.SP.useButtonControls);
+		Assert.Equal("true", PlayerPrefs.GetString("tiltControls"));
+		NGUIhooks.SP.SendMessage("PauseScreenBTN_Continue");
+		Assert.Equal(1, Time.timeScale);
+		Assert.Equal(GameSettings.MUSIC_VOLUME, AudioListener.volume);
+		GameGUI old = GameGUI.SP;
+		NGUIhooks.SP.SendMessage("PauseScreenBTN_Restart");
+		Engine.Run(1);
+		Assert.NotSame(old, GameGUI.SP);
+		Assert.Equal("Coast", Application.loadedLevelName);
+		NGUIhooks.SP.SendMessage("PauseScreenBTN_Quit");
+		Engine.Run(1);
+		Assert.Equal(1, Application.loadedLevel);
+	}
+	
+	[Fact]
+	public void MusicToggleStopsAndStartsTheLoop()
+	{
+		ToTrack();
+		Engine.Run(5);
+		AudioSource music = GameGUI.SP.transform.parent.audio;
+		Play.Key(KeyCode.Escape);
+		NGUIhooks.SP.SendMessage("MusicToggle", false);
+		Assert.False(music.isPlaying);
+		Assert.False(GameSettings.musicSetting);
+		NGUIhooks.SP.SendMessage("MusicToggle", true);
+		Assert.True(music.isPlaying);
+	}
+	
+	[Fact]
+	public void MinimapLocatorsFollowCarAndGhost()
+	{
+		ToTrack();
+		Engine.Run(4.1f);
+		DriveTo(0, 300);
+		Engine.Run(0.1f);
+		Vector3 car = PlayerCar.SP.transform.position, ghost = GhostCar.SP.transform.position;
+		// The markers are 200 by 2600 m apart in the world, 200 by 200 on the map.
+		Assert.Equal(-100 + (car.z + 1300) / 13, NGUIhooks.SP.Locator1.transform.localPosition.y, 0);
+		Assert.Equal(-100 + (ghost.z + 1300) / 13, NGUIhooks.SP.LocatorGhost.transform.localPosition.y, 0);
+		Assert.Equal(0, NGUIhooks.SP.LocatorGhost.transform.localPosition.x, 1);
+	}
+	
+	[Fact]
+	public void AndroidSharingTriesToPostAndAPostPaysOnce()
+	{
+		ToTrack(platform: RuntimePlatform.Android);
+		Engine.Run(5);
+		string log = Log(() =>
+		{
+			NGUIhooks.SP.SendMessage("Facebook");
+			NGUIhooks.SP.SendMessage("Twitter");
+		});
+		Assert.Contains("FacebookAndroid.loginWithRequestedPermissions", log);
+		Assert.Contains("facebookLoginFailed", log);
+		Assert.Contains("TwitterAndroid.showLoginDialog", log);
+		Assert.Contains("loginDidFailEvent", log);
+		int credits = PlayerPrefs.GetInt("PlayerCredits");
+		MINEVELSocialPlugins.SP.SendMessage("postSucceeded");
+		MINEVELSocialPlugins.SP.SendMessage("facebookComposerCompletedEvent", true);
+		Assert.Equal(credits + 2500, PlayerPrefs.GetInt("PlayerCredits"));
+		Assert.Equal("", NGUIhooks.SP.rewardLabel.text);
+	}
+	
+	[Fact]
+	public void AcceptedChallengeSetsTrackAndGhostTimeAndSendingAsksSignIn()
+	{
+		Play.Boot();
+		GameCenterChallenge challenge = new GameCenterChallenge { score = new GameCenterScore { category = "track1", value = 3000 } };
+		MINEVELSocialPlugins.SP.SendMessage("localPlayerDidSelectChallengeEvent", challenge);
+		Assert.Equal(0, MINEVELSocialPlugins.challengeTrack0Format);
+		Engine.Step();
+		Assert.True(Play.Shows("TOP SPEED"));
+		MainMenuCarSpawner.SP.SelectCar(0);
+		KillScene.PrepareLoadLevel("Coast");
+		Engine.Run(12.1f);
+		// 30 s, the recording's own length: the ghost is where the recording is at 8 s.
+		Assert.InRange(GhostCar.SP.transform.position.z, 180, 190);
+		string log = Log(() => MINEVELSocialPlugins.SendGCChallenge(0, "G:1"));
+		Assert.Contains("GameCenterBinding.authenticateLocalPlayer", log);
+		Assert.DoesNotContain("issueScoreChallenge", log);
+	}
+	
+	[Fact]
+	public void GhostRacesAtTheNextMedalOrTheBetterBestTime()
+	{
+		float[] bests = { 40, 20 };
+		float[] expected = { 35, 20 };
+		for(int i = 0; i < 2; i++)
+		{
+			ToTrack();
+			Unlocks.SubmitNewTime(0, bests[i]);
+			Application.LoadLevel("Coast");
+			Engine.Run(12.1f);
+			// Race time 8 s read at 8 * 30 / goal in the recording (x 38.4 m/s past 7 s).
+			float at = 8 * 30 / expected[i];
+			Assert.InRange(GhostCar.SP.transform.position.z, 147.84f + (at - 7) * 38.4f - 10, 147.84f + (at - 7) * 38.4f + 3);
+		}
+	}
+}
