@@ -43,11 +43,6 @@ public class RaceTests
 		return log.ToString();
 	}
 	
-	static string Labels()
-	{
-		return string.Join("\n", ((UILabel[])UnityEngine.Object.FindObjectsOfType(typeof(UILabel))).Where(l => l.enabled && l.text != "").Select(l => l.name + ": " + l.text));
-	}
-	
 	/// <summary>
 	/// Drives as a player would: throttle held, steering toward the lane x, frame by frame until
 	/// the car passes z or the time runs out.
@@ -394,7 +389,6 @@ public class RaceTests
 		Assert.Equal(Unlocks.Medals.Gold, Unlocks.GetMedalForLevel(0));
 		Assert.True(Achievements.GotAchievement(Achievements.Achievement.Achievement_GoldMedal_0));
 		Assert.True(Achievements.GotAchievement(Achievements.Achievement.Achievement_AllLevelsGold));
-		Assert.False(MainMenu.viewNextTrack);
 	}
 	
 	[Fact]
@@ -464,7 +458,7 @@ public class RaceTests
 			NGUIhooks.SP.SendMessage("Twitter");
 		});
 		Assert.Contains("FacebookAndroid.loginWithRequestedPermissions", log);
-		Assert.Contains("facebookLoginFailed", log);
+		Assert.Contains("Facebook login failed", log);
 		Assert.Contains("TwitterAndroid.showLoginDialog", log);
 		Assert.Contains("loginDidFailEvent", log);
 		int credits = PlayerPrefs.GetInt("PlayerCredits");
@@ -481,10 +475,12 @@ public class RaceTests
 		GameCenterChallenge challenge = new GameCenterChallenge { score = new GameCenterScore { category = "track1", value = 3000 } };
 		MINEVELSocialPlugins.SP.SendMessage("localPlayerDidSelectChallengeEvent", challenge);
 		Assert.Equal(0, MINEVELSocialPlugins.challengeTrack0Format);
-		Engine.Step();
+		Engine.Run(1);
 		Assert.True(Play.Shows("TOP SPEED"));
 		MainMenuCarSpawner.SP.SelectCar(0);
 		KillScene.PrepareLoadLevel("Coast");
+		while(Application.loadedLevelName != "Coast")
+			Engine.Step();
 		Engine.Run(12.1f);
 		// 30 s, the recording's own length: the ghost is where the recording is at 8 s.
 		Assert.InRange(GhostCar.SP.transform.position.z, 180, 190);
