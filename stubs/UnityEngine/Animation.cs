@@ -93,11 +93,6 @@ namespace UnityEngine
 			return true;
 		}
 
-		public void CrossFade(string animation, float fadeLength = 0.3f)
-		{
-			Play(animation);
-		}
-
 		public void Stop()
 		{
 			foreach (AnimationState s in States())
@@ -130,14 +125,11 @@ namespace UnityEngine
 	{
 		public float time;
 		public float value;
-		public float inTangent;
-		public float outTangent;
 
 		public Keyframe(float time, float value)
 		{
 			this.time = time;
 			this.value = value;
-			inTangent = outTangent = 0f;
 		}
 	}
 

@@ -23,11 +23,6 @@ namespace UnityEngine
 			set { go.tag = value; }
 		}
 
-		public bool CompareTag(string t)
-		{
-			return go.tag == t;
-		}
-
 		// shortcuts
 		public Renderer renderer { get { return go.GetComponent<Renderer>(); } }
 		public AudioSource audio { get { return go.GetComponent<AudioSource>(); } }
@@ -104,11 +99,6 @@ namespace UnityEngine
 		public void StopCoroutine(string methodName)
 		{
 			Engine.StopCoroutines(this, methodName);
-		}
-
-		public void StopAllCoroutines()
-		{
-			Engine.StopCoroutines(this, null);
 		}
 
 		public void Invoke(string methodName, float time)

@@ -175,44 +175,6 @@ namespace UnityEngine
 		ScaleToFit,
 	}
 
-	public enum TextAnchor
-	{
-		UpperLeft,
-		UpperCenter,
-		UpperRight,
-		MiddleLeft,
-		MiddleCenter,
-		MiddleRight,
-		LowerLeft,
-		LowerCenter,
-		LowerRight,
-	}
-
-	public enum FontStyle
-	{
-		Normal,
-		Bold,
-		Italic,
-		BoldAndItalic,
-	}
-
-	public enum PlayMode
-	{
-		StopSameLayer = 0,
-		StopAll = 4,
-	}
-
-	[Flags]
-	public enum HideFlags
-	{
-		None = 0,
-		HideInHierarchy = 1,
-		HideInInspector = 2,
-		DontSave = 4,
-		NotEditable = 8,
-		HideAndDontSave = 13,
-	}
-
 	[AttributeUsage(AttributeTargets.Field)]
 	public class HideInInspector : Attribute
 	{

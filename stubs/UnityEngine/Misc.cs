@@ -84,7 +84,6 @@ namespace UnityEngine
 	{
 		public int width;
 		public int height;
-		public int refreshRate;
 	}
 
 	public static class Screen
@@ -95,7 +94,7 @@ namespace UnityEngine
 		public static int width { get { return 1024; } }
 		public static int height { get { return 768; } }
 		public static float dpi { get { return 96f; } }
-		public static Resolution currentResolution { get { return new Resolution { width = 1024, height = 768, refreshRate = 60 }; } }
+		public static Resolution currentResolution { get { return new Resolution { width = 1024, height = 768 }; } }
 
 		internal static void Reset()
 		{

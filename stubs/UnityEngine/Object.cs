@@ -76,12 +76,6 @@ namespace UnityEngine
 				Engine.ScheduleDestroy(obj, t);
 		}
 
-		public static void DestroyImmediate(Object obj)
-		{
-			if (obj)
-				Engine.DestroyNow(obj);
-		}
-
 		public static Object Instantiate(Object original)
 		{
 			return Engine.Clone(original, false, Vector3.zero, Quaternion.identity);

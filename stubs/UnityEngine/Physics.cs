@@ -67,15 +67,6 @@ namespace UnityEngine
 			Add(ref accel, ref impulse, force, mode, mass);
 		}
 
-		public void AddRelativeForce(Vector3 force, ForceMode mode = ForceMode.Force)
-		{
-			Add(ref accel, ref impulse, transform.TransformDirection(force), mode, mass);
-		}
-
-		public void AddTorque(Vector3 torque, ForceMode mode = ForceMode.Force)
-		{
-			Add(ref angAccel, ref angImpulse, torque, mode, mass);
-		}
 	}
 
 	public struct ContactPoint

@@ -12,9 +12,6 @@ namespace UnityEngine
 		public bool orthographic;
 		public float orthographicSize = 5f;
 		public float depth;
-		public float nearClipPlane = 0.3f;
-		public float farClipPlane = 1000f;
-		public RenderTexture targetTexture;
 
 		public float fov { get { return fieldOfView; } set { fieldOfView = value; } }
 
@@ -77,8 +74,6 @@ namespace UnityEngine
 		internal Material mat;
 
 		public bool isVisible { get { return enabled; } }
-
-		public Material sharedMaterial { get { return mat; } set { mat = value; } }
 
 		// Like Unity, the first use of material gives this renderer its own copy.
 		public Material material
@@ -356,7 +351,6 @@ namespace UnityEngine
 	{
 		public Texture texture;
 		public Color color = new Color(0.5f, 0.5f, 0.5f, 0.5f);
-		public Rect pixelInset;
 	}
 
 	public class TextMesh : Component
