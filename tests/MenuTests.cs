@@ -9,22 +9,6 @@ using Xunit;
 
 public class MenuTests
 {
-	static string Log(Action play)
-	{
-		TextWriter old = Console.Out;
-		StringWriter log = new StringWriter();
-		Console.SetOut(log);
-		try
-		{
-			play();
-		}
-		finally
-		{
-			Console.SetOut(old);
-		}
-		return log.ToString();
-	}
-	
 	static void Type(string text)
 	{
 		Input.AddInputString(text);
@@ -253,7 +237,7 @@ public class MenuTests
 		Play.Boot();
 		Play.Click(952, 171);
 		Assert.True(Play.Shows("EARN FREE CASH"));
-		string log = Log(() => Play.Click(512, 170));
+		string log = Play.Log(() => Play.Click(512, 170));
 		Assert.Contains("http://www.facebook.com/m2hgames", log);
 		Assert.Equal(0, HWRUtils.GetCredits());
 		Engine.Run(1);
@@ -296,7 +280,7 @@ public class MenuTests
 			Assert.True(Play.Shows(Unlocks.IAPcredits[i].ToString("N0") + " CASH"));
 			Assert.True(Play.Shows(Unlocks.IAPprices[i] + " " + Unlocks.IAPCurrency));
 		}
-		string log = Log(() => Play.Click(269, 166));
+		string log = Play.Log(() => Play.Click(269, 166));
 		Assert.Contains("BuyPack 0", log);
 		Engine.Run(1);
 		Assert.Equal(0, HWRUtils.GetCredits());
@@ -446,7 +430,7 @@ public class MenuTests
 	public void StoreAndMoreGamesButtonsOpenTheirLinks()
 	{
 		Play.Boot();
-		string log = Log(() =>
+		string log = Play.Log(() =>
 		{
 			Play.Click(982, 526);
 			Play.Click(982, 576);

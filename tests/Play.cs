@@ -1,5 +1,6 @@
 // Drives the game as the example does: boots the registered scenes and feeds input between frames.
 using System;
+using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -65,5 +66,24 @@ public static class Play
 	public static string Label(string name)
 	{
 		return GameObject.Find(name).GetComponent<UILabel>().text;
+	}
+	
+	/// <summary>
+	/// What the game printed while play ran.
+	/// </summary>
+	public static string Log(Action play)
+	{
+		TextWriter old = Console.Out;
+		StringWriter log = new StringWriter();
+		Console.SetOut(log);
+		try
+		{
+			play();
+		}
+		finally
+		{
+			Console.SetOut(old);
+		}
+		return log.ToString();
 	}
 }

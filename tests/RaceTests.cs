@@ -27,22 +27,6 @@ public class RaceTests
 		Input.SetKey(key, down);
 	}
 	
-	static string Log(Action play)
-	{
-		TextWriter old = Console.Out;
-		StringWriter log = new StringWriter();
-		Console.SetOut(log);
-		try
-		{
-			play();
-		}
-		finally
-		{
-			Console.SetOut(old);
-		}
-		return log.ToString();
-	}
-	
 	/// <summary>
 	/// Drives as a player would: throttle held, steering toward the lane x, frame by frame until
 	/// the car passes z or the time runs out.
@@ -452,7 +436,7 @@ public class RaceTests
 	{
 		ToTrack(platform: RuntimePlatform.Android);
 		Engine.Run(5);
-		string log = Log(() =>
+		string log = Play.Log(() =>
 		{
 			NGUIhooks.SP.SendMessage("Facebook");
 			NGUIhooks.SP.SendMessage("Twitter");
@@ -484,7 +468,7 @@ public class RaceTests
 		Engine.Run(12.1f);
 		// 30 s, the recording's own length: the ghost is where the recording is at 8 s.
 		Assert.InRange(GhostCar.SP.transform.position.z, 180, 190);
-		string log = Log(() => MINEVELSocialPlugins.SendGCChallenge(0, "G:1"));
+		string log = Play.Log(() => MINEVELSocialPlugins.SendGCChallenge(0, "G:1"));
 		Assert.Contains("GameCenterBinding.authenticateLocalPlayer", log);
 		Assert.DoesNotContain("issueScoreChallenge", log);
 	}
