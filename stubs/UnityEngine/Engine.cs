@@ -171,6 +171,7 @@ namespace UnityEngine
 			QualitySettings.antiAliasing = 0;
 			RenderSettings.fog = true;
 			GUI.Reset();
+			Random.Reset(12345);
 		}
 
 		// ---- lifecycle ----
