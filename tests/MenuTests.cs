@@ -427,6 +427,19 @@ public class MenuTests
 	}
 	
 	[Fact]
+	public void HighscoresReadTheLocalTopTenAgainAfterANewTime()
+	{
+		Play.Boot();
+		Play.Click(32, 452);
+		Play.Click(782, 44);
+		Play.Click(860, 186);
+		Assert.True(Play.Shows("NO TIMES YET"));
+		Unlocks.SubmitNewTime(0, 40f);
+		Engine.Run(0.2f);
+		Assert.True(Play.Shows("00:40.00"));
+	}
+	
+	[Fact]
 	public void StoreAndMoreGamesButtonsOpenTheirLinks()
 	{
 		Play.Boot();

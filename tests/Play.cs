@@ -53,6 +53,15 @@ public static class Play
 		Engine.Step();
 	}
 	
+	/// <summary>
+	/// Runs frames until done, for at most a minute of them.
+	/// </summary>
+	public static void Until(Func<bool> done)
+	{
+		for(int i = 0; i < 3600 && !done(); i++)
+			Engine.Step();
+	}
+	
 	public static bool Shows(string text)
 	{
 		return GUI.drawn.Any(d => d.text != null && d.text.Contains(text));

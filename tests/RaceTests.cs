@@ -17,8 +17,7 @@ public class RaceTests
 		Play.Boot(platform, tutorialDone);
 		MainMenuCarSpawner.SP.SelectCar(0);
 		KillScene.PrepareLoadLevel(scene);
-		while(Application.loadedLevelName != scene)
-			Engine.Step();
+		Play.Until(() => Application.loadedLevelName == scene);
 		Engine.Step();
 	}
 	
@@ -210,13 +209,11 @@ public class RaceTests
 		DriveTo(0, 115);
 		Hold(KeyCode.UpArrow, false);
 		Hold(KeyCode.DownArrow, true);
-		while(Vector3.Dot(PlayerCar.SP.rigidbody.velocity, PlayerCar.SP.transform.forward) > 0)
-			Engine.Step();
+		Play.Until(() => Vector3.Dot(PlayerCar.SP.rigidbody.velocity, PlayerCar.SP.transform.forward) <= 0);
 		Hold(KeyCode.DownArrow, false);
 		Hold(KeyCode.UpArrow, true);
 		Hold(KeyCode.LeftArrow, true);
-		while(PlayerCar.SP.transform.forward.z > -0.9f)
-			Engine.Step();
+		Play.Until(() => PlayerCar.SP.transform.forward.z <= -0.9f);
 		Hold(KeyCode.LeftArrow, false);
 		Assert.False(NGUIhooks.SP.wrongWay.enabled);
 		Engine.Run(3);
@@ -255,8 +252,7 @@ public class RaceTests
 		DriveTo(0, 140);
 		Hold(KeyCode.RightArrow, true);
 		SoundController.SP.audio.lastOneShot = null;
-		while(NGUIhooks.SP.driftMessageText.text == "" || SoundController.SP.audio.lastOneShot == null)
-			Engine.Step();
+		Play.Until(() => NGUIhooks.SP.driftMessageText.text != "" && SoundController.SP.audio.lastOneShot != null);
 		Hold(KeyCode.RightArrow, false);
 		Engine.Step();
 		Assert.Equal("crashSound", SoundController.SP.audio.lastOneShot.name);
@@ -318,8 +314,7 @@ public class RaceTests
 		ToTrack();
 		Engine.Run(4.1f);
 		Play.Key(KeyCode.UpArrow, 4);
-		while(PlayerCar.SP.transform.position.z < 505)
-			Engine.Step();
+		Play.Until(() => PlayerCar.SP.transform.position.z >= 505);
 		Engine.Run(0.3f);
 		Assert.Matches(@"\|You got caught driving too slow at \d\d km/h!$", Center());
 		
@@ -463,8 +458,7 @@ public class RaceTests
 		Assert.True(Play.Shows("TOP SPEED"));
 		MainMenuCarSpawner.SP.SelectCar(0);
 		KillScene.PrepareLoadLevel("Coast");
-		while(Application.loadedLevelName != "Coast")
-			Engine.Step();
+		Play.Until(() => Application.loadedLevelName == "Coast");
 		Engine.Run(12.1f);
 		// 30 s, the recording's own length: the ghost is where the recording is at 8 s.
 		Assert.InRange(GhostCar.SP.transform.position.z, 180, 190);
