@@ -269,7 +269,9 @@ public static class Scenes
 		string prefab = stats != null ? stats.prefabName : carPrefabs[0];
 		GameObject car = CarBody(prefab);
 		car.tag = "Player";
-		car.AddComponent<AudioSource>().loop = true;
+		AudioSource engine = car.AddComponent<AudioSource>();
+		engine.clip = new AudioClip() { name = "engine" };
+		engine.loop = true;
 		car.AddComponent<Rigidbody>().mass = 1000;
 		foreach(Type t in new Type[] { typeof(PlayerCar), typeof(Car), typeof(CarInput), typeof(RecordCar), typeof(CrashController), typeof(SoundController) })
 			car.AddComponent(t);

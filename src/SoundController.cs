@@ -1,7 +1,7 @@
 /*
- * The car's sounds, on its root. The engine source (the root's AudioSource) raises its pitch with
- * the car's speed; Crash plays the crash clip at the volume of the impact; SetPause stops the
- * engine while the game is paused.
+ * The car's sounds, on its root. The engine source (the root's AudioSource) plays from the start
+ * and raises its pitch with the car's speed; Crash plays the crash clip at the volume of the
+ * impact; SetPause stops the engine while the game is paused.
  */
 using UnityEngine;
 using System.Collections;
@@ -16,6 +16,7 @@ public class SoundController : MonoBehaviour
 	{
 		SP = this;
 		engineSource = audio;
+		engineSource.Play();
 	}
 	
 	void Update()

@@ -60,6 +60,11 @@ public class RaceTests
 	public void RaceStartCountsDownThenRunsTimerMusicGhostAndNitro()
 	{
 		ToTrack();
+		// The car wears the look picked in the menu.
+		Transform car = PlayerCar.SP.transform;
+		Assert.Equal("PLAYER", car.GetComponentInChildren<TextMesh>().text);
+		Assert.Equal(MainMenuCarSpawner.selectedColor, HWRUtils.FindTransform(car, "Body").renderer.material.color);
+		Assert.False(HWRUtils.FindTransform(car, "Spoiler").renderer.enabled);
 		UITexture tex = CountdownHUD.SP.GetComponent<UITexture>();
 		Assert.False(tex.enabled);
 		string[] steps = { "mat_3", "mat_2", "mat_1", "mat_GO" };
@@ -104,6 +109,8 @@ public class RaceTests
 		Engine.Run(4.1f);
 		Play.Key(KeyCode.UpArrow, 3);
 		Assert.InRange(int.Parse(NGUIhooks.SP.speedLabel.text.Split(' ')[0]), 50, 80);
+		Assert.True(SoundController.SP.audio.isPlaying);
+		Assert.InRange(SoundController.SP.audio.pitch, 0.8f, 0.99f);
 		Play.Key(KeyCode.LeftArrow, 0.3f);
 		Assert.True(PlayerCar.SP.transform.forward.x < -0.1f);
 		Play.Key(KeyCode.RightArrow, 0.6f);
@@ -336,6 +343,7 @@ public class RaceTests
 		Engine.Run(4.1f);
 		DriveTo(0, 1010);
 		Engine.Run(20);
+		Assert.True(Car.SP.GetCarSpeed() < 1);
 		TrackData track = Unlocks.GetCurrentTrack();
 		float best = Unlocks.GetBestTimeForLevel(track);
 		Assert.InRange(best, 28, 35);
@@ -379,6 +387,7 @@ public class RaceTests
 		Assert.Equal(0, Time.timeScale);
 		Assert.True(NGUIhooks.SP.pauseScreen.gameObject.activeSelf);
 		Assert.Equal(0.25f, AudioListener.volume);
+		Assert.False(SoundController.SP.audio.isPlaying);
 		NGUIhooks.SP.SendMessage("SoundToggle", false);
 		Assert.Equal(0, AudioListener.volume);
 		NGUIhooks.SP.SendMessage("SoundToggle", true);
@@ -387,6 +396,7 @@ public class RaceTests
 		Assert.Equal("true", PlayerPrefs.GetString("tiltControls"));
 		NGUIhooks.SP.SendMessage("PauseScreenBTN_Continue");
 		Assert.Equal(1, Time.timeScale);
+		Assert.True(SoundController.SP.audio.isPlaying);
 		Assert.Equal(GameSettings.MUSIC_VOLUME, AudioListener.volume);
 		GameGUI old = GameGUI.SP;
 		NGUIhooks.SP.SendMessage("PauseScreenBTN_Restart");
