@@ -287,6 +287,10 @@ public class RaceTests
 	{
 		ToTrack();
 		Engine.Run(4.1f);
+		// Turning below 30 km/h is no drift.
+		Play.Key(KeyCode.UpArrow, 1);
+		Play.Key(KeyCode.LeftArrow, 0.5f);
+		Assert.Equal("", NGUIhooks.SP.driftMessageText.text);
 		DriveTo(8, 160);
 		Play.Key(KeyCode.LeftArrow, 0.8f);
 		Play.Key(KeyCode.RightArrow, 0.8f);
