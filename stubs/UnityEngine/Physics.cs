@@ -221,6 +221,11 @@ namespace UnityEngine
 			Dictionary<Collider, Rigidbody> owner = new Dictionary<Collider, Rigidbody>();
 			foreach (Collider c in cols)
 				owner[c] = c.attachedRigidbody;
+			// colliders without a rigidbody don't move during the step: their boxes are made once
+			Dictionary<Collider, Box> still = new Dictionary<Collider, Box>();
+			foreach (Collider c in cols)
+				if (owner[c] == null)
+					still[c] = BoxOf(c);
 
 			// Solid contacts: a moving body's colliders against colliders without a rigidbody.
 			HashSet<(Collider, Collider)> nowTouching = new HashSet<(Collider, Collider)>();
@@ -234,7 +239,7 @@ namespace UnityEngine
 				{
 					if (b.isTrigger || owner[b] != null)
 						continue;
-					Box ba = BoxOf(a), bb = BoxOf(b);
+					Box ba = BoxOf(a), bb = still[b];
 					Vector3 prevA = ba.c - (rb.transform.position - prevPos[rb]);
 					Vector3 n;
 					float pen = Overlap(ba, bb, prevA, out n);
@@ -251,7 +256,7 @@ namespace UnityEngine
 					}
 					if (touching.Contains((a, b)))
 						continue;
-					Vector3 point = BoxOf(b).Closest(BoxOf(a).c);
+					Vector3 point = bb.Closest(BoxOf(a).c);
 					Collision mine = new Collision { collider = b, relativeVelocity = relVel,
 						contacts = new[] { new ContactPoint { point = point, normal = n, thisCollider = a, otherCollider = b } } };
 					Collision theirs = new Collision { collider = a, rigidbody = rb, relativeVelocity = -relVel,
@@ -265,6 +270,7 @@ namespace UnityEngine
 
 			// Triggers: a collider under any rigidbody that starts to overlap another, either being a trigger.
 			HashSet<(Collider, Collider)> nowTriggering = new HashSet<(Collider, Collider)>();
+			List<Box> boxes = cols.ConvertAll(BoxOf);
 			for (int i = 0; i < cols.Count; i++)
 			{
 				for (int j = i + 1; j < cols.Count; j++)
@@ -274,9 +280,8 @@ namespace UnityEngine
 						continue;
 					if ((owner[a] == null && owner[b] == null) || owner[a] == owner[b])
 						continue;
-					Box ba = BoxOf(a), bb = BoxOf(b);
 					Vector3 n;
-					if (Overlap(ba, bb, ba.c, out n) <= 0f)
+					if (Overlap(boxes[i], boxes[j], boxes[i].c, out n) <= 0f)
 						continue;
 					if (a.GetInstanceID() > b.GetInstanceID())
 					{
