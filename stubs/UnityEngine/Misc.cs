@@ -216,21 +216,8 @@ namespace UnityEngine
 			JsonData d = JsonMapper.ToObject(File.ReadAllText(file));
 			foreach (FieldInfo f in type.GetFields(BindingFlags.Instance | BindingFlags.Public))
 				if (d.IsObject && d.ContainsKey(f.Name))
-					f.SetValue(so, Value(d[f.Name], f.FieldType));
+					f.SetValue(so, Convert.ChangeType(d[f.Name].ToString(), f.FieldType, System.Globalization.CultureInfo.InvariantCulture));
 			return so;
-		}
-
-		static object Value(JsonData v, Type t)
-		{
-			if (v == null)
-				return null;
-			if (v.IsBoolean)
-				return (bool)v;
-			if (v.IsString)
-				return t.IsEnum ? Enum.Parse(t, (string)v) : Convert.ChangeType((string)v, t, System.Globalization.CultureInfo.InvariantCulture);
-			if (v.IsInt || v.IsLong || v.IsDouble)
-				return Convert.ChangeType(v.IsDouble ? (object)(double)v : v.IsLong ? (object)(long)v : (int)v, t.IsEnum ? Enum.GetUnderlyingType(t) : t);
-			return JsonMapper.ToObject(v.ToJson(), t);
 		}
 
 		public static Object[] FindObjectsOfTypeAll(Type type)
