@@ -81,17 +81,9 @@ namespace UnityEngine
 
 		internal static void Reset()
 		{
+			BeginFrame();
 			drawn = new List<Drawn>();
-			frame = new List<Drawn>();
-			matrix = Matrix4x4.identity;
-			color = Color.white;
-			changed = false;
-			currentSkin = null;
 			defaultSkin = null;
-			offsets.Clear();
-			clips.Clear();
-			clickUsed = false;
-			pressUsed = false;
 			focused = false;
 		}
 
