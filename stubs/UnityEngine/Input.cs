@@ -32,14 +32,6 @@ namespace UnityEngine
 			{ "Speedboost", new[] { new[] { KeyCode.Space, KeyCode.LeftShift, KeyCode.RightShift }, new KeyCode[0] } },
 		};
 
-		static readonly Dictionary<string, KeyCode> names = new Dictionary<string, KeyCode>
-		{
-			{ "up", KeyCode.UpArrow }, { "down", KeyCode.DownArrow }, { "left", KeyCode.LeftArrow }, { "right", KeyCode.RightArrow },
-			{ "left shift", KeyCode.LeftShift }, { "right shift", KeyCode.RightShift }, { "left ctrl", KeyCode.LeftControl },
-			{ "right ctrl", KeyCode.RightControl }, { "left alt", KeyCode.LeftAlt }, { "right alt", KeyCode.RightAlt },
-			{ "enter", KeyCode.KeypadEnter },
-		};
-
 		// ---- host ----
 
 		public static void SetKey(KeyCode key, bool down)
@@ -81,7 +73,7 @@ namespace UnityEngine
 			Array.Copy(hostMouse, mouse, 3);
 			frameMousePosition = hostMousePosition;
 			inputString = pendingString;
-			if (keys.Contains(KeyCode.Backspace) && !lastKeys.Contains(KeyCode.Backspace))
+			if (GetKeyDown(KeyCode.Backspace))
 				inputString += "\b";
 			pendingString = "";
 			frameTouches = (Touch[])hostTouches.Clone();
@@ -104,19 +96,14 @@ namespace UnityEngine
 
 		// ---- game ----
 
+		// by the KeyCode's name, as the game asks for "c"
 		static KeyCode Key(string name)
 		{
-			string n = name.ToLowerInvariant();
 			KeyCode k;
-			if (names.TryGetValue(n, out k))
-				return k;
-			if (n.Length == 1 && char.IsDigit(n[0]))
-				return KeyCode.Alpha0 + (n[0] - '0');
-			return Enum.TryParse(n, true, out k) ? k : KeyCode.None;
+			return Enum.TryParse(name, true, out k) ? k : KeyCode.None;
 		}
 
 		public static bool GetKey(KeyCode key) { return keys.Contains(key); }
-		public static bool GetKey(string name) { return GetKey(Key(name)); }
 		public static bool GetKeyDown(KeyCode key) { return keys.Contains(key) && !lastKeys.Contains(key); }
 		public static bool GetKeyDown(string name) { return GetKeyDown(Key(name)); }
 
