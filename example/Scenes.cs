@@ -93,7 +93,11 @@ public static class Scenes
 					f.SetValue(b, a);
 				}
 				else if(typeof(UIWidget).IsAssignableFrom(t) || t == typeof(UIPanel))
+				{
 					f.SetValue(b, Make(f.Name, b.transform, t).GetComponent(t));
+					if(f.GetValue(b) is UISprite)
+						((UISprite)f.GetValue(b)).spriteName = f.Name;
+				}
 				else
 					f.SetValue(b, Blank(t, f.Name));
 			}
@@ -295,16 +299,24 @@ public static class Scenes
 		
 		GameObject ui = Make("UI_HWR", game.transform, typeof(AudioSource), typeof(NGUIhooks));
 		NGUIhooks h = ui.GetComponent<NGUIhooks>();
-		Make("Camera", ui.transform, typeof(Camera));
+		// NGUI's camera: orthographic, one unit a pixel of the 1024x768 screen, centred.
+		Camera uiCam = Make("Camera", ui.transform, typeof(Camera)).GetComponent<Camera>();
+		uiCam.orthographic = true;
+		uiCam.orthographicSize = Screen.height / 2;
+		// 128 pixel buttons in the bottom corners: left and right; gas, back on its left and boost above it.
 		Transform mobile = Make("MobileButtons", ui.transform).transform;
 		string[][] buttons = { new string[] { "Anchor - Bottom Left", "ButtonLeft", "ButtonRight" }, new string[] { "Anchor - Bottom Right", "ButtonGas", "ButtonBack", "ButtonBoost" } };
-		for(int a = 0; a < buttons.Length; a++)
+		Vector3[] places = { new Vector3(64, 64, 0), new Vector3(192, 64, 0), new Vector3(-64, 64, 0), new Vector3(-192, 64, 0), new Vector3(-64, 224, 0) };
+		for(int a = 0, n = 0; a < buttons.Length; a++)
 		{
 			Transform anchor = Make(buttons[a][0], mobile, typeof(UIAnchor)).transform;
+			anchor.localPosition = new Vector3(a == 0 ? -Screen.width / 2 : Screen.width / 2, -Screen.height / 2, 0);
 			for(int i = 1; i < buttons[a].Length; i++)
 			{
 				GameObject button = Make(buttons[a][i], anchor, typeof(BoxCollider), typeof(UISprite));
-				button.transform.localPosition = new Vector3((a == 0 ? -4 : 4) + i * (a == 0 ? 1 : -1), -3, 10);
+				button.transform.localPosition = places[n++];
+				button.GetComponent<BoxCollider>().size = new Vector3(128, 128, 1);
+				button.GetComponent<UISprite>().spriteName = buttons[a][i];
 			}
 		}
 		Transform hud = Make("NewHUD", ui.transform).transform;
@@ -329,7 +341,7 @@ public static class Scenes
 		h.finishScreen1Retry = Make("Retry", h.finishScreen.transform);
 		h.finishScreen2Garage = Make("Garage", h.finishScreen.transform);
 		h.finishScreen2Retry = Make("Retry2", h.finishScreen.transform);
-		h.bottomLeftButtons = Make("BottomLeftButtons", hud, typeof(UISprite));
+		h.bottomLeftButtons = mobile.FindChild("Anchor - Bottom Left").gameObject;
 		h.centerLabel = Make("CenterLabel", hud).transform;
 		// The centre message is a prefab: each SetCenterText shows a copy of it.
 		GameObject message = Make("TextMessage", null, typeof(UILabel));
@@ -347,6 +359,9 @@ public static class Scenes
 		h.Locator1.transform.localPosition = new Vector3(-100, -100, 0);
 		h.Locator2.transform.localPosition = new Vector3(100, 100, 0);
 		h.photoTexture.material = new Material(Shader.Find("Diffuse")) { mainTexture = h.speedCamRenderTexture };
+		// The finish screen's parts show as the race ends.
+		foreach(UIWidget w in new UIWidget[] { h.Finished, h.FinishedBG, h.FinishedFlags, h.FinishScreen_BestTime, h.FinishScreen_BestTimeIcon })
+			w.enabled = false;
 		
 		FillBlanks(cam);
 	}

@@ -127,6 +127,28 @@ public class RaceTests
 		Assert.False(NGUIhooks.SP.flamesLeft.enabled);
 	}
 	
+	static void Touch(float seconds, params Vector2[] at)
+	{
+		Input.SetTouches(at.Select(p => new Touch { position = p, phase = TouchPhase.Stationary }).ToArray());
+		Engine.Run(seconds);
+		Input.SetTouches(null);
+	}
+	
+	[Fact]
+	public void PhoneDrivesByTouchingTheHudButtons()
+	{
+		ToTrack(platform: RuntimePlatform.Android);
+		Engine.Run(4.1f);
+		Vector2 gas = new Vector2(960, 64), left = new Vector2(64, 64), boost = new Vector2(960, 200);
+		Touch(3, gas);
+		Assert.InRange(int.Parse(NGUIhooks.SP.speedLabel.text.Split(' ')[0]), 50, 80);
+		Touch(0.3f, gas, left);
+		Assert.True(PlayerCar.SP.transform.forward.x < -0.1f);
+		float nitro = GameGUI.SP.boostLeft;
+		Touch(1, boost);
+		Assert.Equal(nitro - 10, GameGUI.SP.boostLeft, 1);
+	}
+	
 	[Fact]
 	public void TopSpeedGrowsWithTheUpgradeLevel()
 	{
