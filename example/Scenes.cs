@@ -178,7 +178,7 @@ public static class Scenes
 		cam.tag = "MainCamera";
 		cam.transform.position = new Vector3(0, 2, -8);
 		
-		GameObject menu = Make("MainMenu", null, typeof(AudioSource), typeof(MainMenu), typeof(MainMenuCarSpawner), typeof(Achievements), typeof(MINEVELSocialPlugins), typeof(GUITouchScroll));
+		GameObject menu = Make("MainMenu", null, typeof(AudioSource), typeof(Achievements), typeof(MainMenu), typeof(MainMenuCarSpawner), typeof(MINEVELSocialPlugins), typeof(GUITouchScroll));
 		MainMenu m = menu.GetComponent<MainMenu>();
 		m.carCamera = cam.GetComponent<Camera>();
 		m.blackPixPlane = Renderer("BlackPixPlane", menu.transform, "Diffuse");

@@ -177,12 +177,15 @@ public class Car : MonoBehaviour
 		for(int i = 0; i < skidIndex.Length; i++)
 			skidIndex[i] = -1;
 		if(drifting && Time.time - driftStopped > Unlocks.skidGraceTime)
-		{
-			drifting = false;
-			NGUIhooks.SP.driftMessageTween.Stop();
-			GameGUI.SP.AddCreditsBonus((int)driftPoints);
-			Achievements.SP.CheckDrift((int)driftPoints);
-		}
+			EndDrift();
+	}
+	
+	void EndDrift()
+	{
+		drifting = false;
+		NGUIhooks.SP.driftMessageTween.Stop();
+		GameGUI.SP.AddCreditsBonus((int)driftPoints);
+		Achievements.SP.CheckDrift((int)driftPoints);
 	}
 	
 	void UpdateAirtime(float dt)
@@ -235,6 +238,8 @@ public class Car : MonoBehaviour
 	
 	public void DidFinish()
 	{
+		if(drifting)
+			EndDrift();
 		finished = true;
 	}
 }

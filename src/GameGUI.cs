@@ -113,10 +113,10 @@ public class GameGUI : MonoBehaviour {
 		introSource.clip = (AudioClip)Resources.Load(intro, typeof(AudioClip));
 		
 		transform.parent.audio.volume = 1.0f;
-		transform.parent.audio.Stop();
 
 		// report that we should store this as the "last played scene"
 		GameSettings.LoadedLevel();
+		transform.parent.audio.Stop();
 		
 		Resources.UnloadUnusedAssets();
 		LockRotation(true);

@@ -67,20 +67,26 @@ public class RaceTests
 		Assert.False(HWRUtils.FindTransform(car, "Spoiler").renderer.enabled);
 		UITexture tex = CountdownHUD.SP.GetComponent<UITexture>();
 		Assert.False(tex.enabled);
+		// The intro plays with the race and the loop after it: no music through the countdown.
+		AudioSource music = GameGUI.SP.transform.parent.audio, intro = GameGUI.SP.introSource;
 		string[] steps = { "mat_3", "mat_2", "mat_1", "mat_GO" };
 		Engine.Run(1.05f);
+		intro.clip.length = 1.5f;
 		foreach(string step in steps)
 		{
 			Assert.Equal(step, tex.material.name);
 			Assert.Equal(step == "mat_GO" ? "beepend" : "beep", CountdownHUD.SP.audio.lastOneShot.name);
 			Assert.Equal(step == "mat_GO", GameGUI.SP.raceStarted);
+			Assert.Equal(step == "mat_GO", intro.isPlaying);
+			Assert.False(music.isPlaying);
 			Engine.Run(1);
 		}
 		Assert.StartsWith("00:01.0", NGUIhooks.SP.timeLabel.text);
-		AudioSource music = GameGUI.SP.transform.parent.audio;
+		Assert.False(music.isPlaying);
+		Engine.Run(0.6f);
 		Assert.True(music.isPlaying && music.clip.name.StartsWith("Loop 0"));
 		// The ghost left the car's place and follows the recording scaled to bronze (30 s to 45 s).
-		Engine.Run(9);
+		Engine.Run(8.4f);
 		Assert.InRange(GhostCar.SP.transform.position.z, 120, 140);
 		Assert.Equal(0.22222f, NGUIhooks.SP.nitroBar.fillAmount, 3);
 		Assert.Equal(100 / 223f, NGUIhooks.SP.nitroBarLocked.fillAmount, 3);
@@ -328,6 +334,15 @@ public class RaceTests
 		Assert.InRange(air, 101, 250);
 		Assert.Equal((credits + air).ToString(), NGUIhooks.SP.creditsLabel.text);
 		Assert.True(Achievements.GotAchievement(Achievements.Achievement.Achievement_Airtime_100));
+		// A drift held over the finish line ends there and is paid.
+		DriveTo(0, 960);
+		credits = int.Parse(NGUIhooks.SP.creditsLabel.text);
+		Hold(KeyCode.LeftArrow, true);
+		Play.Until(() => GameGUI.SP.HaveFinished());
+		Hold(KeyCode.LeftArrow, false);
+		int drift = int.Parse(NGUIhooks.SP.driftMessageText.text.Substring(6));
+		Assert.True(drift > 0);
+		Assert.Equal((credits + drift).ToString(), NGUIhooks.SP.creditsLabel.text);
 	}
 	
 	[Fact]
@@ -366,6 +381,7 @@ public class RaceTests
 	public void FinishPaysCreditsShowsMedalAndOpensNextTrack()
 	{
 		ToTrack();
+		Assert.False(NGUIhooks.SP.FinishScreen_BestTime.enabled || NGUIhooks.SP.FinishScreen_BestTimeIcon.enabled);
 		Engine.Run(4.1f);
 		DriveTo(0, 1010);
 		Engine.Run(20);
@@ -376,7 +392,7 @@ public class RaceTests
 		Assert.Equal(Unlocks.Medals.Silver, Unlocks.GetMedalForLevel(track.ID));
 		Assert.Equal(best, Unlocks.GetLocalTop10(track)[0].time, 2);
 		Assert.Equal("medal_silver", NGUIhooks.SP.FinishScreen_MedalSprite.spriteName);
-		Assert.True(NGUIhooks.SP.FinishScreen_BestTime.enabled);
+		Assert.True(NGUIhooks.SP.FinishScreen_BestTime.enabled && NGUIhooks.SP.FinishScreen_BestTimeIcon.enabled);
 		int credits = 40 + 130 + Unlocks.GetTotalCreditsForMEdalAndLevel(track.ID, Unlocks.Medals.Silver, Unlocks.Medals.None);
 		Assert.Equal(credits, PlayerPrefs.GetInt("PlayerCredits"));
 		Assert.Equal(credits.ToString("N0"), NGUIhooks.SP.FinishScreen_TotalCredits.text);
@@ -386,6 +402,15 @@ public class RaceTests
 		Assert.Equal(1, Application.loadedLevel);
 		Engine.Step();
 		Assert.True(Play.Shows("TOP SPEED"));
+		
+		// After a better time, a slower one shows no best time.
+		Unlocks.SubmitNewTime(track.ID, 25);
+		KillScene.PrepareLoadLevel("Coast");
+		Play.Until(() => Application.loadedLevelName == "Coast");
+		Engine.Run(4.1f);
+		DriveTo(0, 1010);
+		Engine.Run(20);
+		Assert.False(NGUIhooks.SP.FinishScreen_BestTime.enabled || NGUIhooks.SP.FinishScreen_BestTimeIcon.enabled);
 	}
 	
 	[Fact]
@@ -402,6 +427,12 @@ public class RaceTests
 		Assert.Equal(Unlocks.Medals.Gold, Unlocks.GetMedalForLevel(0));
 		Assert.True(Achievements.GotAchievement(Achievements.Achievement.Achievement_GoldMedal_0));
 		Assert.True(Achievements.GotAchievement(Achievements.Achievement.Achievement_AllLevelsGold));
+		// Back in the menu, the progress is counted over the filled achievements table.
+		Assert.DoesNotContain("OverallGameProgress", Play.Log(() =>
+		{
+			NGUIhooks.SP.SendMessage("FinishScreenBTN_Garage");
+			Engine.Run(3);
+		}));
 	}
 	
 	[Fact]
@@ -501,6 +532,21 @@ public class RaceTests
 		string log = Play.Log(() => MINEVELSocialPlugins.SendGCChallenge(0, "G:1"));
 		Assert.Contains("GameCenterBinding.authenticateLocalPlayer", log);
 		Assert.DoesNotContain("issueScoreChallenge", log);
+	}
+	
+	[Fact]
+	public void EveryTrackHasAGhostAndTheReversedOnesRunBackwards()
+	{
+		ToTrack("Desert");
+		foreach(TrackData t in Unlocks.trackData.Values)
+			Assert.NotNull(Resources.Load("ghost_" + t.title, typeof(TextAsset)));
+		GameSettings.reverseMode = true;
+		Application.LoadLevel("Desert");
+		Hold(KeyCode.UpArrow, true);
+		string log = Play.Log(() => Play.Until(() => PlayerCar.SP.transform.position.z < -360));
+		Assert.DoesNotContain("No ghost file", log);
+		Assert.InRange(GhostCar.SP.transform.position.z, -300, -100);
+		Assert.Matches(@"\n\[(00FF00|FF0000)\][-+]\d\.\d\d$", Center());
 	}
 	
 	[Fact]
