@@ -94,9 +94,10 @@ public static class Scenes
 				}
 				else if(typeof(UIWidget).IsAssignableFrom(t) || t == typeof(UIPanel))
 				{
-					f.SetValue(b, Make(f.Name, b.transform, t).GetComponent(t));
-					if(f.GetValue(b) is UISprite)
-						((UISprite)f.GetValue(b)).spriteName = f.Name;
+					Component widget = Make(f.Name, b.transform, t).GetComponent(t);
+					f.SetValue(b, widget);
+					if(widget is UISprite)
+						((UISprite)widget).spriteName = f.Name;
 				}
 				else
 					f.SetValue(b, Blank(t, f.Name));
