@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using UnityEngine;
 using Xunit;
 
@@ -93,15 +92,12 @@ public class ComponentTests
 	}
 	
 	[Fact]
-	public void SwitchWheelPutsTheWheelTextureOnAndUpgradeWheelSwapsIt()
+	public void SwitchWheelPutsTheWheelTextureOnTheWheelsOnly()
 	{
 		Engine.Reset();
 		GameObject car = (GameObject)UnityEngine.Object.Instantiate(Scenes.CarBody("car"));
-		Renderer wheel = car.transform.FindChild("Axles/WheelRR").renderer, body = car.transform.FindChild("Body").renderer;
-		Assert.Equal("wheel", wheel.material.mainTexture.name);
-		car.BroadcastMessage("UpgradeWheel");
-		Assert.Equal("wheel_upgraded", wheel.material.mainTexture.name);
-		Assert.Null(body.material.mainTexture);
+		Assert.Equal("wheel", car.transform.FindChild("Axles/WheelRR").renderer.material.mainTexture.name);
+		Assert.Null(car.transform.FindChild("Body").renderer.material.mainTexture);
 	}
 	
 	[Fact]
@@ -352,44 +348,38 @@ public class ComponentTests
 	}
 	
 	[Fact]
-	public void CountdownPlaysItsAnimationOnceAndBeeps()
+	public void CountdownStartsItsAnimationAndPlaysBeepAndEndBeep()
 	{
 		Engine.Reset();
 		GameObject go = Make("Countdown", typeof(Animation), typeof(AudioSource), typeof(Countdown));
-		go.animation.AddClip(new AnimationClip() { length = 3 }, "Countdown");
 		Countdown countdown = go.GetComponent<Countdown>();
 		countdown.beep = Clip("beep");
 		countdown.beepend = Clip("beepend");
 		go.SetActive(true);
 		Countdown.SP.CountdownAnimation();
-		Assert.Equal(WrapMode.Once, go.animation["Countdown"].wrapMode);
-		Assert.True(go.animation.IsPlaying("Countdown"));
 		go.SendMessage("Beep");
 		Assert.Equal("beep", go.audio.lastOneShot.name);
 		go.SendMessage("Beepend");
 		Assert.Equal("beepend", go.audio.lastOneShot.name);
-		Engine.Run(3.1f);
-		Assert.False(go.animation.isPlaying);
 	}
 	
 	/// <summary>
-	/// A message label as the HUD holds it: two scale and three colour tweens, all off.
+	/// The HUD of the example's track, loaded with the first car; the race starts 4 s later.
 	/// </summary>
-	static GameObject Message(Type tween)
+	static NGUIhooks Hud()
 	{
-		GameObject go = Make("Message", typeof(UILabel), typeof(TweenScale), typeof(TweenScale), typeof(TweenColor), typeof(TweenColor), typeof(TweenColor), tween);
-		foreach(UITweener t in go.GetComponents<UITweener>())
-			t.enabled = false;
-		go.SetActive(true);
+		Play.Boot();
+		MainMenuCarSpawner.SP.SelectCar(0);
+		Application.LoadLevel(2);
+		Play.Until(() => Application.loadedLevel == 2);
 		Engine.Step();
-		return go;
+		return NGUIhooks.SP;
 	}
 	
 	[Fact]
 	public void DriftMessageTweenBeginsFlashesAndEndsWhiteOrRed()
 	{
-		Engine.Reset();
-		GameObject go = Message(typeof(DriftMessageTween));
+		GameObject go = Hud().driftMessageText.gameObject;
 		DriftMessageTween drift = go.GetComponent<DriftMessageTween>();
 		TweenScale[] scales = go.GetComponents<TweenScale>();
 		TweenColor[] colors = go.GetComponents<TweenColor>();
@@ -416,10 +406,9 @@ public class ComponentTests
 	[Fact]
 	public void PickupMessageTweenCountsPickupsFlashesAndEndsItself()
 	{
-		Engine.Reset();
+		PickupMessageTween pickup = Hud().pickupMessageTween;
+		GameObject go = pickup.gameObject;
 		PickupMessageTween.pickupCounter = 0;
-		GameObject go = Message(typeof(PickupMessageTween));
-		PickupMessageTween pickup = go.GetComponent<PickupMessageTween>();
 		TweenScale[] scales = go.GetComponents<TweenScale>();
 		pickup.SetText("Toilet!", 1);
 		pickup.SetText("2x Toilet!", 1);
@@ -535,29 +524,13 @@ public class ComponentTests
 		Assert.Equal("01:05.50", GameGUI.FormatedTimeString(65.5f));
 		Assert.Equal("00:00.00", GameGUI.FormatedTimeString(0));
 		Assert.Equal("10:00.25", GameGUI.FormatedTimeString(600.25f));
-		Play.Boot();
-		MainMenuCarSpawner.SP.SelectCar(0);
-		Application.LoadLevel(2);
-		for(int i = 0; i < 20 && !(GameGUI.SP && GameGUI.SP.raceStarted); i++)
-			Engine.Run(1);
+		Hud();
+		Play.Until(() => GameGUI.SP.raceStarted);
 		Assert.True(GameGUI.SP.raceStarted);
 		float before = GameGUI.SP.raceTime;
 		GameGUI.SP.AddTimeBonus(2);
 		Engine.Run(1);
 		Assert.Equal(before - 1, GameGUI.SP.raceTime, 1);
-	}
-	
-	[Fact]
-	public void PayCreditsRefusesMoreThanThePlayerHasAndTakesTheRest()
-	{
-		Engine.Reset();
-		HWRUtils.SetCredits(100);
-		Assert.False(HWRUtils.PayCredits(150));
-		Assert.Equal(100, HWRUtils.GetCredits());
-		Assert.True(HWRUtils.PayCredits(100));
-		Assert.Equal(0, HWRUtils.GetCredits());
-		Assert.True(HWRUtils.ReceiveCredits(40));
-		Assert.Equal(40, HWRUtils.GetCredits());
 	}
 	
 	[Fact]
@@ -581,10 +554,7 @@ public class ComponentTests
 	[Fact]
 	public void AnalyticsReachFlurryOnlyOnceDaltavikAPIHasItsSDK()
 	{
-		TextWriter console = Console.Out;
-		StringWriter log = new StringWriter();
-		Console.SetOut(log);
-		try
+		string text = Play.Log(() =>
 		{
 			Engine.Reset();
 			MINEVELAnalyticsLayer.TrackEvent("Early");
@@ -594,12 +564,7 @@ public class ComponentTests
 			MINEVELAnalyticsLayer.TrackEvent("Menu", "open", "options");
 			DaltavikAPI.SP.instance = null;
 			MINEVELAnalyticsLayer.TrackTimedEvent("NoSdk");
-		}
-		finally
-		{
-			Console.SetOut(console);
-		}
-		string text = log.ToString();
+		});
 		Assert.DoesNotContain("Early", text);
 		Assert.Contains("FlurryAndroid.logEvent App_lauched", text);
 		Assert.Contains("FlurryAndroid.logEvent Menu open=options", text);

@@ -1,8 +1,6 @@
 // The main menu's jobs, played through the scenes the example builds: preloader, welcome,
 // tutorial, menu, popups, car and track select, links.
-using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;

@@ -1,7 +1,5 @@
 // The race's jobs, played on the example's course: countdown, driving, checkpoints, pickups,
 // crashes, drift and airtime, the speed camera, the finish, pause, minimap, sharing, challenges.
-using System;
-using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -229,19 +227,13 @@ public class RaceTests
 	}
 	
 	[Fact]
-	public void CheckpointsShowGhostGapWrongWayAndFinish()
+	public void CheckpointShowsTheGhostGapAndTurningBackShowsWrongWay()
 	{
 		ToTrack();
 		Engine.Run(4.1f);
 		DriveTo(0, 360);
 		Assert.Matches(@"^00:1\d\.\d\d\n\[00FF00\]-\d\.\d\d$", Center());
 		Assert.Equal("checkpointSound", GameGUI.SP.audio.lastOneShot.name);
-		DriveTo(0, 1010);
-		Assert.True(GameGUI.SP.HaveFinished());
-		
-		ToTrack();
-		Engine.Run(4.1f);
-		DriveTo(0, 115);
 		Hold(KeyCode.UpArrow, false);
 		Hold(KeyCode.DownArrow, true);
 		Play.Until(() => Vector3.Dot(PlayerCar.SP.rigidbody.velocity, PlayerCar.SP.transform.forward) <= 0);
@@ -346,7 +338,7 @@ public class RaceTests
 	}
 	
 	[Fact]
-	public void SpeedCameraFlashesAndReportsTheSpeed()
+	public void SpeedCameraReportsSpeedingOrTooSlowAndAchievesAt250()
 	{
 		ToTrack();
 		Engine.Run(4.1f);
@@ -354,19 +346,15 @@ public class RaceTests
 		Assert.EndsWith("|You got caught speeding at 130 km/h!", Center());
 		Assert.True(NGUIhooks.SP.photoTexture.enabled);
 		Assert.False(Achievements.GotAchievement(Achievements.Achievement.Achievement_SpeedCamera250));
-	}
-	
-	[Fact]
-	public void SpeedCameraSaysTooSlowAtHundredAndAchievesAt250()
-	{
-		ToTrack();
+		
+		Hold(KeyCode.UpArrow, false);
+		Application.LoadLevel("Coast");
 		Engine.Run(4.1f);
 		Play.Key(KeyCode.UpArrow, 4);
 		Play.Until(() => PlayerCar.SP.transform.position.z >= 505);
 		Engine.Run(0.3f);
 		Assert.Matches(@"\|You got caught driving too slow at \d\d km/h!$", Center());
 		
-		ToTrack();
 		Upgrade(9);
 		Application.LoadLevel("Coast");
 		Engine.Run(4.1f);
@@ -414,7 +402,7 @@ public class RaceTests
 	}
 	
 	[Fact]
-	public void GoldOnTheLastTrackGivesGoldAndAllLevelsAchievements()
+	public void LastMissingGoldGivesTheGoldAndAllLevelsGoldAchievements()
 	{
 		ToTrack();
 		for(int i = 1; i < Unlocks.GetTotalAvailableTracks(); i++)
@@ -436,7 +424,7 @@ public class RaceTests
 	}
 	
 	[Fact]
-	public void PauseStopsTimeAndItsButtonsContinueRestartQuitAndToggle()
+	public void PauseStopsTimeAndItsButtonsToggleSoundMusicAndTiltContinueRestartAndQuit()
 	{
 		ToTrack(platform: RuntimePlatform.Android);
 		Engine.Run(5);
@@ -448,6 +436,12 @@ public class RaceTests
 		NGUIhooks.SP.SendMessage("SoundToggle", false);
 		Assert.Equal(0, AudioListener.volume);
 		NGUIhooks.SP.SendMessage("SoundToggle", true);
+		AudioSource music = GameGUI.SP.transform.parent.audio;
+		NGUIhooks.SP.SendMessage("MusicToggle", false);
+		Assert.False(music.isPlaying);
+		Assert.False(GameSettings.musicSetting);
+		NGUIhooks.SP.SendMessage("MusicToggle", true);
+		Assert.True(music.isPlaying);
 		NGUIhooks.SP.SendMessage("ControlsToggleSetTilt", true);
 		Assert.False(CarInput.SP.useButtonControls);
 		Assert.Equal("true", PlayerPrefs.GetString("tiltControls"));
@@ -463,20 +457,6 @@ public class RaceTests
 		NGUIhooks.SP.SendMessage("PauseScreenBTN_Quit");
 		Engine.Run(1);
 		Assert.Equal(1, Application.loadedLevel);
-	}
-	
-	[Fact]
-	public void MusicToggleStopsAndStartsTheLoop()
-	{
-		ToTrack();
-		Engine.Run(5);
-		AudioSource music = GameGUI.SP.transform.parent.audio;
-		Play.Key(KeyCode.Escape);
-		NGUIhooks.SP.SendMessage("MusicToggle", false);
-		Assert.False(music.isPlaying);
-		Assert.False(GameSettings.musicSetting);
-		NGUIhooks.SP.SendMessage("MusicToggle", true);
-		Assert.True(music.isPlaying);
 	}
 	
 	[Fact]

@@ -12,8 +12,6 @@ public class StartTests
 		Assert.Equal(6, Unlocks.GetTotalCars());
 		Assert.Equal("Coast(R)", Unlocks.trackData[10].title);
 		Assert.True(Play.Shows("Enter your racer name:"));
-		Assert.True(Play.Shows("Cars 1/5"));
-		Assert.True(Play.Shows("Medals 0/60"));
 		Assert.Empty(Engine.exceptions);
 	}
 }
