@@ -95,7 +95,7 @@ public class ComponentTests
 	public void SwitchWheelPutsTheWheelTextureOnTheWheelsOnly()
 	{
 		Engine.Reset();
-		GameObject car = (GameObject)UnityEngine.Object.Instantiate(Scenes.CarBody("car"));
+		GameObject car = (GameObject)UnityEngine.Object.Instantiate(Scenes.CarBody("car"), Vector3.zero, Quaternion.identity);
 		Assert.Equal("wheel", car.transform.FindChild("Axles/WheelRR").renderer.material.mainTexture.name);
 		Assert.Null(car.transform.FindChild("Body").renderer.material.mainTexture);
 	}
@@ -112,8 +112,8 @@ public class ComponentTests
 		board.SetActive(true);
 		Engine.Step();
 		Assert.True(Vector3.Distance(new Vector3(0, 0, -1), board.transform.forward) < 0.001f);
-		Assert.True(Vector3.Distance(Vector3.down, board.transform.up) < 0.001f);
-		board.renderer.enabled = false;
+		Assert.True(Vector3.Distance(-Vector3.up, board.transform.rotation * Vector3.up) < 0.001f);
+		board.GetComponent<Renderer>().enabled = false;
 		cam.transform.position = new Vector3(10, 0, 0);
 		Engine.Step();
 		Assert.True(Vector3.Distance(new Vector3(0, 0, -1), board.transform.forward) < 0.001f);
@@ -125,10 +125,10 @@ public class ComponentTests
 		Engine.Reset();
 		GameObject go = Make("Horn", typeof(AudioSource), typeof(ChangePitch));
 		go.SetActive(true);
-		Assert.Equal(1f, go.audio.pitch);
+		Assert.Equal(1f, go.GetComponent<AudioSource>().pitch);
 		Engine.Step();
-		Assert.InRange(go.audio.pitch, 0.8f, 1.2f);
-		Assert.NotEqual(1f, go.audio.pitch);
+		Assert.InRange(go.GetComponent<AudioSource>().pitch, 0.8f, 1.2f);
+		Assert.NotEqual(1f, go.GetComponent<AudioSource>().pitch);
 	}
 	
 	[Fact]
@@ -142,8 +142,8 @@ public class ComponentTests
 			AudioClip[] songs = { Clip("song0", 60), Clip("song1", 60) };
 			go.GetComponent<MainMusic>().songs = songs;
 			go.SetActive(true);
-			Assert.Contains(go.audio.clip, songs);
-			Assert.Equal(on, go.audio.isPlaying);
+			Assert.Contains(go.GetComponent<AudioSource>().clip, songs);
+			Assert.Equal(on, go.GetComponent<AudioSource>().isPlaying);
 		}
 	}
 	
@@ -182,14 +182,14 @@ public class ComponentTests
 		Engine.Reset();
 		GameObject rock = Make("Rock", typeof(MeshFilter), typeof(MeshRenderer), typeof(AudioSource));
 		rock.GetComponent<MeshFilter>().mesh = new Mesh() { vertices = new Vector3[3] };
-		rock.renderer.material.mainTexture = new Texture2D(64, 64);
-		rock.audio.clip = Clip("rumble", 5);
+		rock.GetComponent<Renderer>().material.mainTexture = new Texture2D(64, 64);
+		rock.GetComponent<AudioSource>().clip = Clip("rumble", 5);
 		KillScene kill = new GameObject("Kill").AddComponent<KillScene>();
 		kill.CleanMeshes();
 		kill.CleanAudio();
 		Assert.Empty(rock.GetComponent<MeshFilter>().mesh.vertices);
-		Assert.Equal(0, rock.renderer.material.mainTexture.width);
-		Assert.Equal(0f, rock.audio.clip.length);
+		Assert.Equal(0, rock.GetComponent<Renderer>().material.mainTexture.width);
+		Assert.Equal(0f, rock.GetComponent<AudioSource>().clip.length);
 	}
 	
 	[Fact]
@@ -209,12 +209,12 @@ public class ComponentTests
 		view.fullSize = 2;
 		map.SetActive(true);
 		Engine.Step();
-		Rect r = map.camera.rect;
+		Rect r = map.GetComponent<Camera>().rect;
 		Assert.Equal(0.25f, r.x, 3);
 		Assert.Equal(0.25f, r.y, 3);
 		Assert.Equal(0.5f, r.width, 3);
 		Assert.Equal(0.5f, r.height, 3);
-		Assert.Equal(1f, map.camera.orthographicSize, 3);
+		Assert.Equal(1f, map.GetComponent<Camera>().orthographicSize, 3);
 	}
 	
 	[Fact]
@@ -284,7 +284,7 @@ public class ComponentTests
 		follow.SetCameraModes(new CameraMode[] { new CameraMode(), inside });
 		Assert.Null(cam.transform.parent);
 		follow.ChangeFOV(0.5f);
-		Assert.Equal(65f, cam.camera.fieldOfView, 3);
+		Assert.Equal(65f, cam.GetComponent<Camera>().fieldOfView, 3);
 		
 		Play.Key(KeyCode.C);
 		Assert.Equal(car.transform, cam.transform.parent);
@@ -292,7 +292,7 @@ public class ComponentTests
 		Assert.Equal(50f, inside.zoomedFOV);
 		for(int i = 0; i < 40; i++)
 			follow.ChangeFOV(1);
-		Assert.Equal(50f, cam.camera.fieldOfView);
+		Assert.Equal(50f, cam.GetComponent<Camera>().fieldOfView);
 		
 		Play.Key(KeyCode.C);
 		Assert.Null(cam.transform.parent);
@@ -330,20 +330,20 @@ public class ComponentTests
 		Time.timeScale = 1;
 		
 		go.SendMessage("StartSkidding");
-		Assert.True(mark.activeSelf && skid.isPlaying);
+		Assert.True(mark.activeInHierarchy && skid.isPlaying);
 		go.SendMessage("StopSkidding");
-		Assert.False(mark.activeSelf || skid.isPlaying);
+		Assert.False(mark.activeInHierarchy || skid.isPlaying);
 		go.SendMessage("FlashSound");
-		Assert.Equal("flash", go.audio.lastOneShot.name);
+		Assert.Equal("flash", go.GetComponent<AudioSource>().lastOneShot.name);
 		go.SendMessage("StartMusic");
-		Assert.Equal("intro", go.audio.lastOneShot.name);
+		Assert.Equal("intro", go.GetComponent<AudioSource>().lastOneShot.name);
 		Engine.Run(0.9f);
 		Assert.False(music.isPlaying);
 		Engine.Run(0.2f);
 		Assert.True(music.isPlaying);
 		go.SendMessage("PlayHimOff");
-		Assert.Equal("end", go.audio.lastOneShot.name);
-		Assert.Equal(0.6f, go.audio.volume);
+		Assert.Equal("end", go.GetComponent<AudioSource>().lastOneShot.name);
+		Assert.Equal(0.6f, go.GetComponent<AudioSource>().volume);
 		Assert.Empty(Engine.exceptions);
 	}
 	
@@ -358,9 +358,9 @@ public class ComponentTests
 		go.SetActive(true);
 		Countdown.SP.CountdownAnimation();
 		go.SendMessage("Beep");
-		Assert.Equal("beep", go.audio.lastOneShot.name);
+		Assert.Equal("beep", go.GetComponent<AudioSource>().lastOneShot.name);
 		go.SendMessage("Beepend");
-		Assert.Equal("beepend", go.audio.lastOneShot.name);
+		Assert.Equal("beepend", go.GetComponent<AudioSource>().lastOneShot.name);
 	}
 	
 	/// <summary>

@@ -72,7 +72,7 @@ public class MenuTests
 		Assert.Equal(TutorialState.MainMenu, Tutorial.state);
 		Play.Click(400, 220);
 		Type("\b\b\b\b\b\bSpeedster99");
-		Assert.Equal("Speedste", PlayerPrefs.GetString("playerName"));
+		Assert.Equal("Speedste", PlayerPrefs.GetString("playerName", ""));
 		Assert.Equal("SPEEDSTE", Plate(0));
 		
 		Play.Click(398, 612);
@@ -90,15 +90,15 @@ public class MenuTests
 		Assert.Equal(TutorialState.CarMain, Tutorial.state);
 		Assert.True(Play.Shows("Change the color of this Courser by clicking on it."));
 		
-		int color = PlayerPrefs.GetInt("SelectedCarColor0");
+		int color = PlayerPrefs.GetInt("SelectedCarColor0", 0);
 		Play.Click(512, 400);
-		Assert.Equal((color + 1) % 15, PlayerPrefs.GetInt("SelectedCarColor0"));
+		Assert.Equal((color + 1) % 15, PlayerPrefs.GetInt("SelectedCarColor0", 0));
 		Assert.Equal(TutorialState.CarSpeedUpgrade, Tutorial.state);
 		Assert.Equal(200, HWRUtils.GetCredits());
 		
 		Play.Click(298, 654);
 		Assert.Equal(TutorialState.CarSelect, Tutorial.state);
-		Assert.Equal(5, PlayerPrefs.GetInt("carS0"));
+		Assert.Equal(5, PlayerPrefs.GetInt("carS0", 0));
 		Assert.Equal(0, HWRUtils.GetCredits());
 		
 		Play.Click(782, 44);
@@ -154,14 +154,14 @@ public class MenuTests
 		
 		Play.Click(500, 165);
 		Assert.Equal(0f, AudioListener.volume);
-		Assert.Equal("false", PlayerPrefs.GetString("gameVolume"));
+		Assert.Equal("false", PlayerPrefs.GetString("gameVolume", ""));
 		Assert.True(Play.Shows("MUSIC DISABLED"));
 		Play.Click(500, 165);
 		Assert.Equal(GameSettings.MUSIC_VOLUME, AudioListener.volume);
-		Assert.Equal("true", PlayerPrefs.GetString("gameVolume"));
+		Assert.Equal("true", PlayerPrefs.GetString("gameVolume", ""));
 		
 		Play.Click(500, 248);
-		Assert.Equal("false", PlayerPrefs.GetString("enableMusic"));
+		Assert.Equal("false", PlayerPrefs.GetString("enableMusic", ""));
 		Assert.False(music.isPlaying);
 		Assert.True(Play.Shows("MUSIC OFF"));
 		Play.Click(500, 248);
@@ -170,7 +170,7 @@ public class MenuTests
 		
 		Play.Click(400, 380);
 		Type("\b\b\b\b\b\bBob");
-		Assert.Equal("Bob", PlayerPrefs.GetString("playerName"));
+		Assert.Equal("Bob", PlayerPrefs.GetString("playerName", ""));
 		Assert.Equal("BOB", Plate(0));
 		Assert.Empty(Engine.exceptions);
 	}
@@ -182,10 +182,10 @@ public class MenuTests
 		Play.Click(100, 720);
 		Assert.True(Play.Shows("BUTTON CONTROLS"));
 		Play.Click(500, 318);
-		Assert.Equal("true", PlayerPrefs.GetString("tiltControls"));
+		Assert.Equal("true", PlayerPrefs.GetString("tiltControls", ""));
 		Assert.True(Play.Shows("TILT CONTROLS"));
 		Play.Click(500, 318);
-		Assert.Equal("false", PlayerPrefs.GetString("tiltControls"));
+		Assert.Equal("false", PlayerPrefs.GetString("tiltControls", ""));
 	}
 	
 	[Fact]
@@ -240,12 +240,12 @@ public class MenuTests
 		Assert.Equal(0, HWRUtils.GetCredits());
 		Engine.Run(1);
 		Assert.Equal(500, HWRUtils.GetCredits());
-		Assert.Equal(1, PlayerPrefs.GetInt("promo_minevel_facebook"));
+		Assert.Equal(1, PlayerPrefs.GetInt("promo_minevel_facebook", 0));
 		
 		Play.Click(512, 170);
 		Engine.Run(1.5f);
 		Assert.Equal(500, HWRUtils.GetCredits());
-		Assert.Equal(1, PlayerPrefs.GetInt("promo_all"));
+		Assert.Equal(1, PlayerPrefs.GetInt("promo_all", 0));
 		
 		foreach(float y in new float[] { 244, 318, 392, 540, 614 })
 		{
@@ -253,7 +253,7 @@ public class MenuTests
 			Engine.Run(1);
 		}
 		Assert.Equal(2300, HWRUtils.GetCredits());
-		Assert.Equal(6, PlayerPrefs.GetInt("promo_all"));
+		Assert.Equal(6, PlayerPrefs.GetInt("promo_all", 0));
 		Play.Click(810, 70);
 		Assert.False(Play.Shows("iconFree"));
 	}
@@ -301,25 +301,25 @@ public class MenuTests
 		Engine.Run(1);
 		Assert.InRange(Camera.main.transform.position.x, -0.5f, 0.5f);
 		
-		int color = PlayerPrefs.GetInt("SelectedCarColor0");
+		int color = PlayerPrefs.GetInt("SelectedCarColor0", 0);
 		Play.Click(512, 400);
 		Play.Click(144, 187);
-		Assert.Equal((color + 2) % 15, PlayerPrefs.GetInt("SelectedCarColor0"));
+		Assert.Equal((color + 2) % 15, PlayerPrefs.GetInt("SelectedCarColor0", 0));
 		Play.Click(80, 187);
-		Assert.Equal((color + 1) % 15, PlayerPrefs.GetInt("SelectedCarColor0"));
+		Assert.Equal((color + 1) % 15, PlayerPrefs.GetInt("SelectedCarColor0", 0));
 		
 		// Acceleration level 1 of car 0: 1 x (50 + 0 x 20); nitro (2 + 0) x 25.
 		Play.Click(624, 654);
 		Assert.Equal(4950, HWRUtils.GetCredits());
-		Assert.Equal(2, PlayerPrefs.GetInt("carA0"));
+		Assert.Equal(2, PlayerPrefs.GetInt("carA0", 0));
 		Play.Click(725, 132);
 		Assert.Equal(4900, HWRUtils.GetCredits());
-		Assert.Equal(3, PlayerPrefs.GetInt("carN0"));
+		Assert.Equal(3, PlayerPrefs.GetInt("carN0", 0));
 		
 		Play.Click(944, 422);
 		Engine.Run(1);
 		Play.Click(385, 527);
-		Assert.Equal(1, PlayerPrefs.GetInt("UnlockedCar_1"));
+		Assert.Equal(1, PlayerPrefs.GetInt("UnlockedCar_1", 0));
 		Assert.True(Achievements.GotAchievement(Achievements.Achievement.Achievement_BoughtCars_2));
 		Assert.Equal(2400, HWRUtils.GetCredits());
 		
@@ -327,7 +327,7 @@ public class MenuTests
 		Assert.True(Play.Shows("Upgrade: $140"));
 		Play.Click(624, 654);
 		Assert.Equal(2260, HWRUtils.GetCredits());
-		Assert.Equal(3, PlayerPrefs.GetInt("carA1"));
+		Assert.Equal(3, PlayerPrefs.GetInt("carA1", 0));
 		Play.Click(725, 132);
 		Assert.Equal(2160, HWRUtils.GetCredits());
 		
@@ -351,7 +351,7 @@ public class MenuTests
 			Play.Click(624, 654);
 			Play.Click(950, 654);
 		}
-		Assert.Equal(5, PlayerPrefs.GetInt("carH0"));
+		Assert.Equal(5, PlayerPrefs.GetInt("carH0", 0));
 		Assert.True(Shown("Spoiler", 0));
 		Assert.True(Shown("Hood_Enhancement", 0));
 		Assert.False(Shown("Hood", 0));
@@ -379,7 +379,7 @@ public class MenuTests
 		Assert.True(Play.Shows("This car is locked."));
 		Play.Click(512, 400);
 		Assert.Equal(100000, HWRUtils.GetCredits());
-		Assert.Equal(0, PlayerPrefs.GetInt("UnlockedCar_5"));
+		Assert.Equal(0, PlayerPrefs.GetInt("UnlockedCar_5", 0));
 	}
 	
 	[Fact]
@@ -403,7 +403,7 @@ public class MenuTests
 		Engine.Run(1);
 		Assert.True(Play.Shows("Bronze medal in Desert required\n       or unlock now for 3,000 Cash."));
 		Play.Click(570, 266);
-		Assert.Equal(1, PlayerPrefs.GetInt("BoughtTrack2"));
+		Assert.Equal(1, PlayerPrefs.GetInt("BoughtTrack2", 0));
 		Assert.Equal(0, HWRUtils.GetCredits());
 		
 		Play.Click(860, 186);

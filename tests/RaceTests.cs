@@ -101,7 +101,7 @@ public class RaceTests
 		Assert.False(GameGUI.SP.raceStarted);
 		Assert.True(Play.Shows("Last things before you start racing:"));
 		Play.Click(512, 565);
-		Assert.Equal(1, PlayerPrefs.GetInt("finsihedTutorial"));
+		Assert.Equal(1, PlayerPrefs.GetInt("finsihedTutorial", 0));
 		Engine.Run(4);
 		Assert.True(GameGUI.SP.raceStarted);
 	}
@@ -219,11 +219,11 @@ public class RaceTests
 		Engine.Run(5);
 		Play.Key(KeyCode.C);
 		Assert.False(CarCamera.SP.enabled);
-		Assert.Equal(0, PlayerPrefs.GetInt("cameraOptionEnableMove"));
+		Assert.Equal(0, PlayerPrefs.GetInt("cameraOptionEnableMove", 0));
 		Assert.Equal(PlayerCar.SP.transform.FindChild("Camera").position, Camera.main.transform.position);
 		Play.Key(KeyCode.C);
 		Assert.True(CarCamera.SP.enabled);
-		Assert.Equal(1, PlayerPrefs.GetInt("cameraOptionEnableMove"));
+		Assert.Equal(1, PlayerPrefs.GetInt("cameraOptionEnableMove", 0));
 	}
 	
 	[Fact]
@@ -265,7 +265,7 @@ public class RaceTests
 		Assert.Equal(Mathf.Min(boost + 8, GameGUI.SP.boostMax), GameGUI.SP.boostLeft, 2);
 		DriveTo(0, 235);
 		Assert.Equal("Found special pick up 1/20", NGUIhooks.SP.pickupMessageTween.bla.text);
-		NGUIhooks.SP.SendMessage("PauseScreenBTN_Restart");
+		NGUIhooks.SP.gameObject.SendMessage("PauseScreenBTN_Restart");
 		Engine.Run(1);
 		Assert.NotNull(GameObject.Find("PickupCredits"));
 		Assert.Null(GameObject.Find("PickupSpecial"));
@@ -382,10 +382,10 @@ public class RaceTests
 		Assert.Equal("medal_silver", NGUIhooks.SP.FinishScreen_MedalSprite.spriteName);
 		Assert.True(NGUIhooks.SP.FinishScreen_BestTime.enabled && NGUIhooks.SP.FinishScreen_BestTimeIcon.enabled);
 		int credits = 40 + 130 + Unlocks.GetTotalCreditsForMEdalAndLevel(track.ID, Unlocks.Medals.Silver, Unlocks.Medals.None);
-		Assert.Equal(credits, PlayerPrefs.GetInt("PlayerCredits"));
+		Assert.Equal(credits, PlayerPrefs.GetInt("PlayerCredits", 0));
 		Assert.Equal(credits.ToString("N0"), NGUIhooks.SP.FinishScreen_TotalCredits.text);
 		Assert.True(MainMenu.viewNextTrack);
-		NGUIhooks.SP.SendMessage("FinishScreenBTN_TrackSelectNext");
+		NGUIhooks.SP.gameObject.SendMessage("FinishScreenBTN_TrackSelectNext");
 		Engine.Run(3);
 		Assert.Equal(1, Application.loadedLevel);
 		Engine.Step();
@@ -418,7 +418,7 @@ public class RaceTests
 		// Back in the menu, the progress is counted over the filled achievements table.
 		Assert.DoesNotContain("OverallGameProgress", Play.Log(() =>
 		{
-			NGUIhooks.SP.SendMessage("FinishScreenBTN_Garage");
+			NGUIhooks.SP.gameObject.SendMessage("FinishScreenBTN_Garage");
 			Engine.Run(3);
 		}));
 	}
@@ -430,31 +430,31 @@ public class RaceTests
 		Engine.Run(5);
 		Play.Key(KeyCode.Escape);
 		Assert.Equal(0, Time.timeScale);
-		Assert.True(NGUIhooks.SP.pauseScreen.gameObject.activeSelf);
+		Assert.True(NGUIhooks.SP.pauseScreen.gameObject.activeInHierarchy);
 		Assert.Equal(0.25f, AudioListener.volume);
 		Assert.False(SoundController.SP.audio.isPlaying);
-		NGUIhooks.SP.SendMessage("SoundToggle", false);
+		NGUIhooks.SP.gameObject.SendMessage("SoundToggle", false);
 		Assert.Equal(0, AudioListener.volume);
-		NGUIhooks.SP.SendMessage("SoundToggle", true);
+		NGUIhooks.SP.gameObject.SendMessage("SoundToggle", true);
 		AudioSource music = GameGUI.SP.transform.parent.audio;
-		NGUIhooks.SP.SendMessage("MusicToggle", false);
+		NGUIhooks.SP.gameObject.SendMessage("MusicToggle", false);
 		Assert.False(music.isPlaying);
 		Assert.False(GameSettings.musicSetting);
-		NGUIhooks.SP.SendMessage("MusicToggle", true);
+		NGUIhooks.SP.gameObject.SendMessage("MusicToggle", true);
 		Assert.True(music.isPlaying);
-		NGUIhooks.SP.SendMessage("ControlsToggleSetTilt", true);
+		NGUIhooks.SP.gameObject.SendMessage("ControlsToggleSetTilt", true);
 		Assert.False(CarInput.SP.useButtonControls);
-		Assert.Equal("true", PlayerPrefs.GetString("tiltControls"));
-		NGUIhooks.SP.SendMessage("PauseScreenBTN_Continue");
+		Assert.Equal("true", PlayerPrefs.GetString("tiltControls", ""));
+		NGUIhooks.SP.gameObject.SendMessage("PauseScreenBTN_Continue");
 		Assert.Equal(1, Time.timeScale);
 		Assert.True(SoundController.SP.audio.isPlaying);
 		Assert.Equal(GameSettings.MUSIC_VOLUME, AudioListener.volume);
 		GameGUI old = GameGUI.SP;
-		NGUIhooks.SP.SendMessage("PauseScreenBTN_Restart");
+		NGUIhooks.SP.gameObject.SendMessage("PauseScreenBTN_Restart");
 		Engine.Run(1);
 		Assert.NotSame(old, GameGUI.SP);
 		Assert.Equal("Coast", Application.loadedLevelName);
-		NGUIhooks.SP.SendMessage("PauseScreenBTN_Quit");
+		NGUIhooks.SP.gameObject.SendMessage("PauseScreenBTN_Quit");
 		Engine.Run(1);
 		Assert.Equal(1, Application.loadedLevel);
 	}
@@ -480,17 +480,17 @@ public class RaceTests
 		Engine.Run(5);
 		string log = Play.Log(() =>
 		{
-			NGUIhooks.SP.SendMessage("Facebook");
-			NGUIhooks.SP.SendMessage("Twitter");
+			NGUIhooks.SP.gameObject.SendMessage("Facebook");
+			NGUIhooks.SP.gameObject.SendMessage("Twitter");
 		});
 		Assert.Contains("FacebookAndroid.loginWithRequestedPermissions", log);
 		Assert.Contains("Facebook login failed", log);
 		Assert.Contains("TwitterAndroid.showLoginDialog", log);
 		Assert.Contains("loginDidFailEvent", log);
-		int credits = PlayerPrefs.GetInt("PlayerCredits");
-		MINEVELSocialPlugins.SP.SendMessage("postSucceeded");
-		MINEVELSocialPlugins.SP.SendMessage("facebookComposerCompletedEvent", true);
-		Assert.Equal(credits + 2500, PlayerPrefs.GetInt("PlayerCredits"));
+		int credits = PlayerPrefs.GetInt("PlayerCredits", 0);
+		MINEVELSocialPlugins.SP.gameObject.SendMessage("postSucceeded");
+		MINEVELSocialPlugins.SP.gameObject.SendMessage("facebookComposerCompletedEvent", true);
+		Assert.Equal(credits + 2500, PlayerPrefs.GetInt("PlayerCredits", 0));
 		Assert.Equal("", NGUIhooks.SP.rewardLabel.text);
 	}
 	
@@ -499,7 +499,7 @@ public class RaceTests
 	{
 		Play.Boot();
 		GameCenterChallenge challenge = new GameCenterChallenge { score = new GameCenterScore { category = "track1", value = 3000 } };
-		MINEVELSocialPlugins.SP.SendMessage("localPlayerDidSelectChallengeEvent", challenge);
+		MINEVELSocialPlugins.SP.gameObject.SendMessage("localPlayerDidSelectChallengeEvent", challenge);
 		Assert.Equal(0, MINEVELSocialPlugins.challengeTrack0Format);
 		Engine.Run(1);
 		Assert.True(Play.Shows("TOP SPEED"));

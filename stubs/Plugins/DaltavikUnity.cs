@@ -4,16 +4,9 @@ using UnityEngine;
 
 public class DaltavikUnity : MonoBehaviour
 {
-	public string appName;
-	public string appSecret;
-	public DaltavikSettings settings;
-
 	public void Initialize(string appName, string appSecret, DaltavikSettings settings)
 	{
 		Debug.Log("DaltavikUnity.Initialize " + appName);
-		this.appName = appName;
-		this.appSecret = appSecret;
-		this.settings = settings;
 	}
 
 	public void GetSettings(DaltavikAppSettingsListener listener)

@@ -2,7 +2,7 @@
 using System;
 using UnityEngine;
 
-public enum GameCenterLeaderboardTimeScope { Today, Week, AllTime }
+public enum GameCenterLeaderboardTimeScope { Today }
 
 public class GameCenterPlayer
 {

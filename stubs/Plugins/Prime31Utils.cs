@@ -3,7 +3,7 @@ using UnityEngine;
 
 namespace Prime31
 {
-	public enum HTTPVerb { GET, POST }
+	public enum HTTPVerb { GET }
 
 	public static class Utils
 	{

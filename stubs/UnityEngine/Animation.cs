@@ -1,123 +1,27 @@
-// Stand-in for Unity's engine: legacy Animation with named states, AnimationClip, AnimationCurve and Keyframe.
+// Stand-in for Unity's engine: legacy Animation (plays nothing), AnimationCurve and Keyframe.
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public class AnimationClip : Object
-	{
-		public float length;
-	}
-
 	public class AnimationState
 	{
-		public string name;
-		public AnimationClip clip;
 		public WrapMode wrapMode = WrapMode.Default;
-		public float speed = 1f;
-		public bool enabled;
-		internal float startTime;
-
-		public float length { get { return clip != null ? clip.length : 0f; } }
-
-		public float time
-		{
-			get { return enabled ? (Time.time - startTime) * speed : 0f; }
-			set { startTime = Time.time - (speed != 0f ? value / speed : 0f); }
-		}
-
-		internal bool Playing
-		{
-			get
-			{
-				if (!enabled)
-					return false;
-				if (wrapMode == WrapMode.Loop || wrapMode == WrapMode.PingPong || wrapMode == WrapMode.ClampForever)
-					return true;
-				return time < length;
-			}
-		}
 	}
 
+	// Nothing is animated here: a state takes what the game sets, and playing shows nothing.
 	public class Animation : Behaviour
 	{
 		public bool playAutomatically = true;
-		public WrapMode wrapMode = WrapMode.Default;
-		List<AnimationState> states;
-		int statesOf;
 
-		// Instantiate copies fields as they are, so a copy makes its own list of states on first use.
-		List<AnimationState> States()
-		{
-			if (states == null || statesOf != GetInstanceID())
-			{
-				List<AnimationState> mine = new List<AnimationState>();
-				if (states != null)
-					foreach (AnimationState s in states)
-						mine.Add(new AnimationState { name = s.name, clip = s.clip, wrapMode = s.wrapMode, speed = s.speed });
-				states = mine;
-				statesOf = GetInstanceID();
-			}
-			return states;
-		}
-
-		public AnimationState this[string name]
-		{
-			get
-			{
-				foreach (AnimationState s in States())
-					if (s.name == name)
-						return s;
-				AnimationState st = new AnimationState { name = name, wrapMode = wrapMode };
-				States().Add(st);
-				return st;
-			}
-		}
-
-		public void AddClip(AnimationClip clip, string newName)
-		{
-			this[newName].clip = clip;
-		}
-
-		public bool Play()
-		{
-			return States().Count > 0 && Play(States()[0].name);
-		}
+		public AnimationState this[string name] { get { return new AnimationState(); } }
 
 		public bool Play(string animation)
 		{
-			foreach (AnimationState s in States())
-				s.enabled = false;
-			AnimationState st = this[animation];
-			st.enabled = true;
-			st.startTime = Time.time;
 			return true;
 		}
 
 		public void Stop()
 		{
-			foreach (AnimationState s in States())
-				s.enabled = false;
-		}
-
-		public void Stop(string name)
-		{
-			this[name].enabled = false;
-		}
-
-		public bool IsPlaying(string name)
-		{
-			return this[name].Playing;
-		}
-
-		public bool isPlaying
-		{
-			get
-			{
-				foreach (AnimationState s in States())
-					if (s.Playing)
-						return true;
-				return false;
-			}
 		}
 	}
 

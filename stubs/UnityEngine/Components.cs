@@ -30,26 +30,14 @@ namespace UnityEngine
 		public Camera camera { get { return go.GetComponent<Camera>(); } }
 		public Collider collider { get { return go.GetComponent<Collider>(); } }
 		public Animation animation { get { return go.GetComponent<Animation>(); } }
-		public GUITexture guiTexture { get { return go.GetComponent<GUITexture>(); } }
 
 		public T GetComponent<T>() where T : Component { return go.GetComponent<T>(); }
-		public Component GetComponent(Type type) { return go.GetComponent(type); }
 		public Component GetComponent(string type) { return go.GetComponent(type); }
 		public T[] GetComponents<T>() where T : Component { return go.GetComponents<T>(); }
-		public Component[] GetComponents(Type type) { return go.GetComponents(type); }
 		public T GetComponentInChildren<T>() where T : Component { return go.GetComponentInChildren<T>(); }
-		public Component GetComponentInChildren(Type type) { return go.GetComponentInChildren(type); }
 		public T[] GetComponentsInChildren<T>() where T : Component { return go.GetComponentsInChildren<T>(false); }
-		public T[] GetComponentsInChildren<T>(bool includeInactive) where T : Component { return go.GetComponentsInChildren<T>(includeInactive); }
 
-		public void SendMessage(string methodName) { go.SendMessage(methodName); }
-		public void SendMessage(string methodName, object value) { go.SendMessage(methodName, value); }
-		public void SendMessage(string methodName, SendMessageOptions options) { go.SendMessage(methodName, options); }
-		public void SendMessage(string methodName, object value, SendMessageOptions options) { go.SendMessage(methodName, value, options); }
 		public void BroadcastMessage(string methodName) { go.BroadcastMessage(methodName); }
-		public void BroadcastMessage(string methodName, object value) { go.BroadcastMessage(methodName, value); }
-		public void BroadcastMessage(string methodName, SendMessageOptions options) { go.BroadcastMessage(methodName, options); }
-		public void BroadcastMessage(string methodName, object value, SendMessageOptions options) { go.BroadcastMessage(methodName, value, options); }
 	}
 
 	public class Behaviour : Component
@@ -86,14 +74,9 @@ namespace UnityEngine
 			return Engine.StartCoroutine(this, routine, null);
 		}
 
-		public Coroutine StartCoroutine(string methodName)
-		{
-			return Engine.StartCoroutineByName(this, methodName, null, false);
-		}
-
 		public Coroutine StartCoroutine(string methodName, object value)
 		{
-			return Engine.StartCoroutineByName(this, methodName, value, true);
+			return Engine.StartCoroutineByName(this, methodName, value);
 		}
 
 		public void StopCoroutine(string methodName)
@@ -109,11 +92,6 @@ namespace UnityEngine
 		public void InvokeRepeating(string methodName, float time, float repeatRate)
 		{
 			Engine.AddInvoke(this, methodName, time, repeatRate, true);
-		}
-
-		public void CancelInvoke()
-		{
-			Engine.CancelInvokes(this, null);
 		}
 
 		public void CancelInvoke(string methodName)

@@ -362,9 +362,9 @@ namespace UnityEngine
 			return c;
 		}
 
-		internal static Coroutine StartCoroutineByName(MonoBehaviour owner, string name, object arg, bool hasArg)
+		internal static Coroutine StartCoroutineByName(MonoBehaviour owner, string name, object arg)
 		{
-			MethodInfo m = FindMethod(owner.GetType(), name, hasArg);
+			MethodInfo m = FindMethod(owner.GetType(), name, true);
 			if (m == null)
 			{
 				Debug.LogError("Coroutine '" + name + "' couldn't be started!");
@@ -452,7 +452,7 @@ namespace UnityEngine
 		internal static void CancelInvokes(MonoBehaviour owner, string method)
 		{
 			foreach (Invocation i in invokes)
-				if (i.owner == owner && (method == null || i.method == method))
+				if (i.owner == owner && i.method == method)
 					i.cancelled = true;
 		}
 
@@ -656,7 +656,7 @@ namespace UnityEngine
 
 		static readonly MethodInfo memberwiseClone = typeof(object).GetMethod("MemberwiseClone", BindingFlags.Instance | BindingFlags.NonPublic);
 
-		internal static Object Clone(Object original, bool posed, Vector3 position, Quaternion rotation)
+		internal static Object Clone(Object original, Vector3 position, Quaternion rotation)
 		{
 			if (original == null)
 				throw new ArgumentException("The Object you want to instantiate is null.");
@@ -675,8 +675,8 @@ namespace UnityEngine
 			foreach (Component c in made)
 				RemapFields(c, c.GetType(), map, 0);
 			copy.name = src.name + "(Clone)";
-			copy.transform.localPosition = posed ? position : src.transform.position;
-			copy.transform.localRotation = posed ? rotation : src.transform.rotation;
+			copy.transform.localPosition = position;
+			copy.transform.localRotation = rotation;
 			WakeTree(copy);
 			return map[original];
 		}
@@ -764,13 +764,6 @@ namespace UnityEngine
 				foreach (object e in (IList)v)
 					l.Add(Remap(e, map, serialized, depth + 1));
 				return l;
-			}
-			if (t.IsGenericType && t.Namespace == "System.Collections.Generic")
-			{
-				Type[] ga = t.GetGenericArguments();
-				Type from = ga.Length == 2 ? typeof(IDictionary<,>).MakeGenericType(ga) : typeof(IEnumerable<>).MakeGenericType(ga[0]);
-				ConstructorInfo ci = t.GetConstructor(new Type[] { from });
-				return ci != null ? ci.Invoke(new object[] { v }) : v;
 			}
 			if (serialized && t.IsClass && (t.Attributes & TypeAttributes.Serializable) != 0 && !(t.Namespace ?? "").StartsWith("System") && !(v is Delegate))
 			{

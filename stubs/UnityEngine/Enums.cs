@@ -7,84 +7,15 @@ namespace UnityEngine
 	{
 		None = 0,
 		Backspace = 8,
-		Tab = 9,
-		Clear = 12,
-		Return = 13,
-		Pause = 19,
 		Escape = 27,
 		Space = 32,
-		Exclaim = 33,
-		DoubleQuote = 34,
-		Hash = 35,
-		Dollar = 36,
-		Ampersand = 38,
-		Quote = 39,
-		LeftParen = 40,
-		RightParen = 41,
-		Asterisk = 42,
-		Plus = 43,
-		Comma = 44,
-		Minus = 45,
-		Period = 46,
-		Slash = 47,
-		Alpha0 = 48, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
-		Colon = 58,
-		Semicolon = 59,
-		Less = 60,
-		Equals = 61,
-		Greater = 62,
-		Question = 63,
-		At = 64,
-		LeftBracket = 91,
-		Backslash = 92,
-		RightBracket = 93,
-		Caret = 94,
-		Underscore = 95,
-		BackQuote = 96,
-		A = 97, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
-		Delete = 127,
-		Keypad0 = 256, Keypad1, Keypad2, Keypad3, Keypad4, Keypad5, Keypad6, Keypad7, Keypad8, Keypad9,
-		KeypadPeriod = 266,
-		KeypadDivide = 267,
-		KeypadMultiply = 268,
-		KeypadMinus = 269,
-		KeypadPlus = 270,
-		KeypadEnter = 271,
-		KeypadEquals = 272,
+		A = 97, C = 99, D = 100, M = 109, P = 112, R = 114, S = 115, T = 116, W = 119,
 		UpArrow = 273,
 		DownArrow = 274,
 		RightArrow = 275,
 		LeftArrow = 276,
-		Insert = 277,
-		Home = 278,
-		End = 279,
-		PageUp = 280,
-		PageDown = 281,
-		F1 = 282, F2, F3, F4, F5, F6, F7, F8, F9, F10, F11, F12, F13, F14, F15,
-		Numlock = 300,
-		CapsLock = 301,
-		ScrollLock = 302,
 		RightShift = 303,
 		LeftShift = 304,
-		RightControl = 305,
-		LeftControl = 306,
-		RightAlt = 307,
-		LeftAlt = 308,
-		RightCommand = 309,
-		RightApple = 309,
-		LeftCommand = 310,
-		LeftApple = 310,
-		LeftWindows = 311,
-		RightWindows = 312,
-		AltGr = 313,
-		Help = 315,
-		Print = 316,
-		SysReq = 317,
-		Break = 318,
-		Menu = 319,
-		Mouse0 = 323, Mouse1, Mouse2, Mouse3, Mouse4, Mouse5, Mouse6,
-		JoystickButton0 = 330, JoystickButton1, JoystickButton2, JoystickButton3, JoystickButton4,
-		JoystickButton5, JoystickButton6, JoystickButton7, JoystickButton8, JoystickButton9,
 	}
 
 	public enum RuntimePlatform
@@ -93,14 +24,10 @@ namespace UnityEngine
 		OSXPlayer = 1,
 		WindowsPlayer = 2,
 		OSXWebPlayer = 3,
-		OSXDashboardPlayer = 4,
 		WindowsWebPlayer = 5,
 		WindowsEditor = 7,
 		IPhonePlayer = 8,
-		PS3 = 9,
-		XBOX360 = 10,
 		Android = 11,
-		NaCl = 12,
 		LinuxPlayer = 13,
 		FlashPlayer = 15,
 	}
@@ -109,7 +36,6 @@ namespace UnityEngine
 	{
 		Force = 0,
 		Impulse = 1,
-		VelocityChange = 2,
 		Acceleration = 5,
 	}
 
@@ -117,10 +43,6 @@ namespace UnityEngine
 	{
 		Default = 0,
 		Once = 1,
-		Clamp = 1,
-		Loop = 2,
-		PingPong = 4,
-		ClampForever = 8,
 	}
 
 	public enum SendMessageOptions
@@ -132,19 +54,12 @@ namespace UnityEngine
 	public enum DeviceOrientation
 	{
 		Unknown,
-		Portrait,
-		PortraitUpsideDown,
-		LandscapeLeft,
+		LandscapeLeft = 3,
 		LandscapeRight,
-		FaceUp,
-		FaceDown,
 	}
 
 	public enum ScreenOrientation
 	{
-		Unknown = 0,
-		Portrait = 1,
-		PortraitUpsideDown = 2,
 		LandscapeLeft = 3,
 		Landscape = 3,
 		LandscapeRight = 4,
@@ -153,10 +68,7 @@ namespace UnityEngine
 
 	public enum DeviceType
 	{
-		Unknown,
-		Handheld,
-		Console,
-		Desktop,
+		Desktop = 3,
 	}
 
 	public enum TouchPhase
@@ -172,7 +84,6 @@ namespace UnityEngine
 	{
 		StretchToFill,
 		ScaleAndCrop,
-		ScaleToFit,
 	}
 
 	[AttributeUsage(AttributeTargets.Field)]

@@ -24,9 +24,8 @@ namespace UnityEngine
 		public static Matrix4x4 matrix = Matrix4x4.identity;
 		public static Color color = Color.white;
 		public static bool changed;
+		public static GUISkin skin;
 
-		static GUISkin currentSkin;
-		static GUISkin defaultSkin;
 		static List<Drawn> frame = new List<Drawn>();
 		static List<Vector2> offsets = new List<Vector2>();
 		static List<Rect> clips = new List<Rect>();
@@ -35,34 +34,12 @@ namespace UnityEngine
 		static bool focused;
 		static Rect focusRect;
 
-		public static GUISkin skin
-		{
-			get
-			{
-				if (currentSkin == null)
-				{
-					if (defaultSkin == null)
-					{
-						defaultSkin = new GUISkin();
-						defaultSkin.name = "DefaultSkin";
-					}
-					currentSkin = defaultSkin;
-				}
-				return currentSkin;
-			}
-			set
-			{
-				currentSkin = value;
-			}
-		}
-
 		internal static void BeginFrame()
 		{
 			frame = new List<Drawn>();
 			matrix = Matrix4x4.identity;
 			color = Color.white;
 			changed = false;
-			currentSkin = null;
 			offsets.Clear();
 			clips.Clear();
 			clickUsed = false;
@@ -83,7 +60,6 @@ namespace UnityEngine
 		{
 			BeginFrame();
 			drawn = new List<Drawn>();
-			defaultSkin = null;
 			focused = false;
 		}
 
@@ -183,11 +159,6 @@ namespace UnityEngine
 			return true;
 		}
 
-		public static string TextField(Rect position, string text)
-		{
-			return TextField(position, text, -1);
-		}
-
 		public static string TextField(Rect position, string text, int maxLength)
 		{
 			if (text == null)
@@ -264,11 +235,6 @@ namespace UnityEngine
 		}
 
 		// What is inside is shifted by the view's position less the (clamped) scroll position and clipped to the view.
-		public static Vector2 BeginScrollView(Rect position, Vector2 scrollPosition, Rect viewRect)
-		{
-			return BeginScrollView(position, scrollPosition, viewRect, false, false);
-		}
-
 		public static Vector2 BeginScrollView(Rect position, Vector2 scrollPosition, Rect viewRect, bool alwaysShowHorizontal, bool alwaysShowVertical)
 		{
 			scrollPosition.x = Mathf.Clamp(scrollPosition.x, 0f, Mathf.Max(0f, viewRect.width - position.width));
@@ -292,22 +258,10 @@ namespace UnityEngine
 	public class GUIContent
 	{
 		public string text;
-		public Texture image;
-
-		public GUIContent()
-		{
-			text = "";
-		}
 
 		public GUIContent(string text)
 		{
 			this.text = text;
-		}
-
-		public GUIContent(Texture image)
-		{
-			this.image = image;
-			text = "";
 		}
 	}
 

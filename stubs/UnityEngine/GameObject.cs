@@ -31,17 +31,9 @@ namespace UnityEngine
 		public Transform transform { get { return _transform; } }
 		public GameObject gameObject { get { return this; } }
 
-		public bool activeSelf { get { return activeSelf_; } }
-
 		public bool activeInHierarchy
 		{
 			get { return activeSelf_ && (_transform._parent == null || _transform._parent.go.activeInHierarchy); }
-		}
-
-		public bool active
-		{
-			get { return activeInHierarchy; }
-			set { SetActive(value); }
 		}
 
 		public void SetActive(bool value)
@@ -55,13 +47,6 @@ namespace UnityEngine
 		}
 
 		// shortcuts
-		public Renderer renderer { get { return GetComponent<Renderer>(); } }
-		public AudioSource audio { get { return GetComponent<AudioSource>(); } }
-		public Rigidbody rigidbody { get { return GetComponent<Rigidbody>(); } }
-		public Camera camera { get { return GetComponent<Camera>(); } }
-		public Collider collider { get { return GetComponent<Collider>(); } }
-		public Animation animation { get { return GetComponent<Animation>(); } }
-		public GUITexture guiTexture { get { return GetComponent<GUITexture>(); } }
 
 		public T AddComponent<T>() where T : Component
 		{
@@ -115,13 +100,6 @@ namespace UnityEngine
 			return l.ToArray();
 		}
 
-		public Component[] GetComponents(Type type)
-		{
-			List<Component> l = new List<Component>();
-			Collect(type, true, false, l);
-			return l.ToArray();
-		}
-
 		public T GetComponentInChildren<T>() where T : Component
 		{
 			return (T)GetComponentInChildren(typeof(T));
@@ -165,12 +143,8 @@ namespace UnityEngine
 
 		public void SendMessage(string methodName) { Engine.Send(this, methodName, null, false, SendMessageOptions.RequireReceiver, false); }
 		public void SendMessage(string methodName, object value) { Engine.Send(this, methodName, value, true, SendMessageOptions.RequireReceiver, false); }
-		public void SendMessage(string methodName, SendMessageOptions options) { Engine.Send(this, methodName, null, false, options, false); }
 		public void SendMessage(string methodName, object value, SendMessageOptions options) { Engine.Send(this, methodName, value, true, options, false); }
 		public void BroadcastMessage(string methodName) { Engine.Send(this, methodName, null, false, SendMessageOptions.RequireReceiver, true); }
-		public void BroadcastMessage(string methodName, object value) { Engine.Send(this, methodName, value, true, SendMessageOptions.RequireReceiver, true); }
-		public void BroadcastMessage(string methodName, SendMessageOptions options) { Engine.Send(this, methodName, null, false, options, true); }
-		public void BroadcastMessage(string methodName, object value, SendMessageOptions options) { Engine.Send(this, methodName, value, true, options, true); }
 
 		// by name, or by path "a/b" ("/a/b": from a root)
 		public static GameObject Find(string name)

@@ -43,11 +43,9 @@ namespace UnityEngine
 			return data.TryGetValue(key, out v) && v is T ? (T)v : defaultValue;
 		}
 
-		public static int GetInt(string key) { return Get(key, 0); }
 		public static int GetInt(string key, int defaultValue) { return Get(key, defaultValue); }
 		public static float GetFloat(string key) { return Get(key, 0f); }
 		public static float GetFloat(string key, float defaultValue) { return Get(key, defaultValue); }
-		public static string GetString(string key) { return Get(key, ""); }
 		public static string GetString(string key, string defaultValue) { return Get(key, defaultValue); }
 		public static void SetInt(string key, int value) { data[key] = value; }
 		public static void SetFloat(string key, float value) { data[key] = value; }
@@ -83,7 +81,6 @@ namespace UnityEngine
 	public struct Resolution
 	{
 		public int width;
-		public int height;
 	}
 
 	public static class Screen
@@ -94,7 +91,7 @@ namespace UnityEngine
 		public static int width { get { return 1024; } }
 		public static int height { get { return 768; } }
 		public static float dpi { get { return 96f; } }
-		public static Resolution currentResolution { get { return new Resolution { width = 1024, height = 768 }; } }
+		public static Resolution currentResolution { get { return new Resolution { width = 1024 }; } }
 
 		internal static void Reset()
 		{
@@ -141,7 +138,6 @@ namespace UnityEngine
 	public class TextAsset : Object
 	{
 		public string text;
-		public byte[] bytes;
 	}
 
 	public class ScriptableObject : Object
@@ -152,18 +148,11 @@ namespace UnityEngine
 	{
 		internal static Dictionary<string, Object> cache = new Dictionary<string, Object>();
 
-		public static Object Load(string path)
-		{
-			return Load(path, typeof(Object));
-		}
-
 		public static Object Load(string path, Type type)
 		{
 			GameObject prefab;
 			if (Engine.prefabs.TryGetValue(path, out prefab) && !prefab.destroyed)
 			{
-				if (type == typeof(Object) || type == typeof(GameObject))
-					return prefab;
 				if (typeof(Component).IsAssignableFrom(type))
 					return prefab.GetComponent(type);
 			}
@@ -179,19 +168,17 @@ namespace UnityEngine
 
 		static Object Make(string path, Type type)
 		{
-			if (type == typeof(Texture2D) || type == typeof(Texture))
+			if (type == typeof(Texture2D))
 				return new Texture2D(64, 64) { name = path };
 			if (type == typeof(AudioClip))
 				return new AudioClip() { name = path };
-			if (type == typeof(Material))
-				return new Material(Shader.Find("Diffuse")) { name = path };
 			string file = FindFile(path);
 			if (file == null)
 				return null;
 			if (typeof(ScriptableObject).IsAssignableFrom(type))
 				return LoadScriptable(file, type, path);
 			if (type == typeof(TextAsset) || type == typeof(Object))
-				return new TextAsset { name = path, text = File.ReadAllText(file), bytes = File.ReadAllBytes(file) };
+				return new TextAsset { name = path, text = File.ReadAllText(file) };
 			return null;
 		}
 

@@ -76,14 +76,9 @@ namespace UnityEngine
 				Engine.ScheduleDestroy(obj, t);
 		}
 
-		public static Object Instantiate(Object original)
-		{
-			return Engine.Clone(original, false, Vector3.zero, Quaternion.identity);
-		}
-
 		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
 		{
-			return Engine.Clone(original, true, position, rotation);
+			return Engine.Clone(original, position, rotation);
 		}
 
 		public static Object FindObjectOfType(Type type)

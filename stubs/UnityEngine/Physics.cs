@@ -45,11 +45,9 @@ namespace UnityEngine
 		public Vector3 velocity;
 		public Vector3 angularVelocity;
 		public float mass = 1f;
-		public float drag;
-		public float angularDrag = 0.05f;
 		public bool useGravity = true;
 		public bool isKinematic;
-		internal Vector3 accel, impulse, angAccel, angImpulse;
+		internal Vector3 accel, impulse;
 
 		static void Add(ref Vector3 acc, ref Vector3 imp, Vector3 v, ForceMode mode, float mass)
 		{
@@ -57,8 +55,7 @@ namespace UnityEngine
 			{
 				case ForceMode.Force: acc += v / mass; break;
 				case ForceMode.Acceleration: acc += v; break;
-				case ForceMode.Impulse: imp += v / mass; break;
-				default: imp += v; break;
+				default: imp += v / mass; break;
 			}
 		}
 
@@ -80,20 +77,14 @@ namespace UnityEngine
 	public class Collision
 	{
 		public Collider collider;
-		public Rigidbody rigidbody;
 		public ContactPoint[] contacts;
 		public Vector3 relativeVelocity;
-		public GameObject gameObject { get { return collider.gameObject; } }
-		public Transform transform { get { return rigidbody != null ? rigidbody.transform : collider.transform; } }
 	}
 
 	public struct RaycastHit
 	{
 		public Vector3 point;
 		public Vector3 normal;
-		public float distance;
-		public Collider collider;
-		public Transform transform { get { return collider != null ? collider.transform : null; } }
 	}
 
 	public static class Physics
@@ -196,19 +187,15 @@ namespace UnityEngine
 			Dictionary<Rigidbody, Vector3> prevPos = new Dictionary<Rigidbody, Vector3>();
 			foreach (Rigidbody rb in bodies)
 			{
-				Vector3 acc = rb.accel, imp = rb.impulse, angAcc = rb.angAccel, angImp = rb.angImpulse;
-				rb.accel = rb.impulse = rb.angAccel = rb.angImpulse = Vector3.zero;
+				Vector3 acc = rb.accel, imp = rb.impulse;
+				rb.accel = rb.impulse = Vector3.zero;
 				if (rb.isKinematic)
 					continue;
 				if (rb.useGravity)
 					acc += gravity;
-				rb.velocity = (rb.velocity + acc * dt + imp) * Mathf.Clamp01(1f - rb.drag * dt);
-				rb.angularVelocity = (rb.angularVelocity + angAcc * dt + angImp) * Mathf.Clamp01(1f - rb.angularDrag * dt);
+				rb.velocity += acc * dt + imp;
 				prevPos[rb] = rb.transform.position;
 				rb.transform.position += rb.velocity * dt;
-				float w = rb.angularVelocity.magnitude;
-				if (w > 1e-6f)
-					rb.transform.rotation = Quaternion.AngleAxis(w * dt * Mathf.Rad2Deg, rb.angularVelocity / w) * rb.transform.rotation;
 			}
 
 			List<Collider> cols = new List<Collider>();
@@ -259,7 +246,7 @@ namespace UnityEngine
 					Vector3 point = bb.Closest(BoxOf(a).c);
 					Collision mine = new Collision { collider = b, relativeVelocity = relVel,
 						contacts = new[] { new ContactPoint { point = point, normal = n, thisCollider = a, otherCollider = b } } };
-					Collision theirs = new Collision { collider = a, rigidbody = rb, relativeVelocity = -relVel,
+					Collision theirs = new Collision { collider = a, relativeVelocity = -relVel,
 						contacts = new[] { new ContactPoint { point = point, normal = -n, thisCollider = b, otherCollider = a } } };
 					Collider ca = a, cb = b;
 					events.Add(() => Send(ca, rb, "OnCollisionEnter", mine));
@@ -350,16 +337,8 @@ namespace UnityEngine
 				bestT = tMin;
 				hit.point = origin + dir * tMin;
 				hit.normal = n;
-				hit.distance = tMin;
-				hit.collider = c;
 			}
 			return found;
-		}
-
-		public static bool Raycast(Vector3 origin, Vector3 direction, float distance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
-		{
-			RaycastHit hit;
-			return Cast(origin, direction, out hit, distance, layerMask);
 		}
 
 		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float distance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)

@@ -11,9 +11,8 @@ namespace UnityEngine
 		public Rect rect = new Rect(0f, 0f, 1f, 1f);
 		public bool orthographic;
 		public float orthographicSize = 5f;
-		public float depth;
 
-		public float fov { get { return fieldOfView; } set { fieldOfView = value; } }
+		public float fov { set { fieldOfView = value; } }
 
 		public static Camera main
 		{
@@ -196,10 +195,8 @@ namespace UnityEngine
 
 	public enum TextureFormat
 	{
-		Alpha8 = 1,
 		RGB24 = 3,
-		RGBA32 = 4,
-		ARGB32 = 5
+		RGBA32 = 4
 	}
 
 	public class Texture : Object
@@ -349,7 +346,6 @@ namespace UnityEngine
 
 	public class GUITexture : GUIElement
 	{
-		public Texture texture;
 		public Color color = new Color(0.5f, 0.5f, 0.5f, 0.5f);
 	}
 
@@ -360,7 +356,6 @@ namespace UnityEngine
 
 	public struct TreeInstance
 	{
-		public Vector3 position;
 	}
 
 	public class TerrainData : Object

@@ -117,7 +117,6 @@ namespace UnityEngine
 
 		public Vector3 forward { get { return rotation * Vector3.forward; } }
 		public Vector3 right { get { return rotation * Vector3.right; } }
-		public Vector3 up { get { return rotation * Vector3.up; } }
 
 		public Vector3 TransformPoint(Vector3 p)
 		{
@@ -139,11 +138,6 @@ namespace UnityEngine
 		public Vector3 InverseTransformDirection(Vector3 d)
 		{
 			return Quaternion.Inverse(rotation) * d;
-		}
-
-		public void LookAt(Transform target)
-		{
-			LookAt(target.position, Vector3.up);
 		}
 
 		public void LookAt(Transform target, Vector3 worldUp)
