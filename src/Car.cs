@@ -6,6 +6,7 @@
  * points that are paid once they end.
  */
 using UnityEngine;
+using System.Collections.Generic;
 
 public class Car : MonoBehaviour
 {
@@ -45,7 +46,7 @@ public class Car : MonoBehaviour
 		if(PerformanceSettings.IsLowEndDevice())
 			MainMenuCarSpawner.SetCarQuality(transform);
 		
-		System.Collections.Generic.List<Transform> found = new System.Collections.Generic.List<Transform>();
+		List<Transform> found = new List<Transform>();
 		foreach(Transform t in GetComponentsInChildren<Transform>())
 		{
 			if(t.name.StartsWith("Wheel"))

@@ -18,7 +18,7 @@ public class Leaderboards
 		{
 			if(forceScoreRefresh || localScores == null)
 			{
-				localScores = EmptyLists();
+				localScores = new List<Unlocks.ScoreEntry>[Unlocks.trackData.Count];
 				for(int i = 0; i < Unlocks.trackData.Count; i++)
 					localScores[i] = Unlocks.GetLocalTop10(Unlocks.trackData[i]);
 				forceScoreRefresh = false;
