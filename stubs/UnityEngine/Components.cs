@@ -1,5 +1,4 @@
 // Stand-in for Unity's engine: Component, Behaviour and MonoBehaviour (coroutines, Invoke, messages).
-using System;
 using System.Collections;
 
 namespace UnityEngine
