@@ -52,10 +52,10 @@ public class CarCamera : MonoBehaviour {
 		if (target == null)
 		{
 			target = GameObject.FindGameObjectWithTag("Player").transform;
-			
-			targetRigidbody = target.root.rigidbody;
-			car = target.root.GetComponent< Car >();
 		}
+		
+		targetRigidbody = target.root.rigidbody;
+		car = target.root.GetComponent< Car >();
 		
 		 // Raycasts check every layer except the ignored ones.
 		 raycastLayers = ~ignoreLayers;

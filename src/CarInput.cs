@@ -133,9 +133,9 @@ public class CarInput : MonoBehaviour
         // scaled by 0.85.
         buttonLeft = new Rect(0, buttonLeft.yMin, buttonLeft.width, buttonLeft.height);
         buttonRight = new Rect(buttonRight.width, buttonRight.yMin, buttonRight.width, buttonRight.height);
-        buttonGas = new Rect(Screen.currentResolution.width - buttonGas.width, buttonGas.yMin, buttonGas.width, buttonGas.height);
-        buttonReverse = new Rect(Screen.currentResolution.width - buttonReverse.width * 2, buttonReverse.yMin, buttonReverse.width, buttonReverse.height);
-        buttonBoost = new Rect(Screen.currentResolution.width - buttonBoost.width, buttonBoost.yMin * 0.85f, buttonBoost.width, buttonBoost.height);
+        buttonGas = new Rect(Screen.width - buttonGas.width, buttonGas.yMin, buttonGas.width, buttonGas.height);
+        buttonReverse = new Rect(Screen.width - buttonReverse.width * 2, buttonReverse.yMin, buttonReverse.width, buttonReverse.height);
+        buttonBoost = new Rect(Screen.width - buttonBoost.width, buttonBoost.yMin * 0.85f, buttonBoost.width, buttonBoost.height);
 	}
 	
 	

@@ -248,21 +248,6 @@ public class DaltavikAPI : MonoBehaviour, DaltavikAppSettingsListener, DaltavikA
 
     public void PrepareTracksMainMenu() {
 
-        if (MainMenu.SP) {
-            //and level textures..
-
-            MainMenu.SP.trackSelect_HighwayNames = new Texture2D[Unlocks.trackData.Count];
-            MainMenu.SP.iconLevelSelect = new Texture2D[Unlocks.trackData.Count];
-            MainMenu.SP.levelScreenshot = new Texture2D[Unlocks.trackData.Count];
-
-            foreach (TrackData td in Unlocks.trackData.Values) {
-
-                MainMenu.SP.trackSelect_HighwayNames[td.ID] = (Texture2D)Resources.Load("levelTitles/" + td.sceneName, typeof(Texture2D));
-                MainMenu.SP.iconLevelSelect[td.ID] = (Texture2D)Resources.Load("trackmaps/map_" + td.sceneName, typeof(Texture2D));
-                MainMenu.SP.levelScreenshot[td.ID] = (Texture2D)Resources.Load("levelScreenshots/screen_" + td.sceneName, typeof(Texture2D));
-            }
-        }
-
         System.Collections.Generic.Dictionary<int, TrackData> newTrackData = new System.Collections.Generic.Dictionary<int, TrackData>();
 
         System.Collections.Generic.List<TrackData> unavailableTracks = new System.Collections.Generic.List<TrackData>();
@@ -289,6 +274,21 @@ public class DaltavikAPI : MonoBehaviour, DaltavikAppSettingsListener, DaltavikA
         }
 
         Unlocks.trackData = newTrackData;
+
+        if (MainMenu.SP) {
+            //and level textures..
+
+            MainMenu.SP.trackSelect_HighwayNames = new Texture2D[Unlocks.trackData.Count];
+            MainMenu.SP.iconLevelSelect = new Texture2D[Unlocks.trackData.Count];
+            MainMenu.SP.levelScreenshot = new Texture2D[Unlocks.trackData.Count];
+
+            foreach (TrackData td in Unlocks.trackData.Values) {
+
+                MainMenu.SP.trackSelect_HighwayNames[td.ID] = (Texture2D)Resources.Load("levelTitles/" + td.sceneName, typeof(Texture2D));
+                MainMenu.SP.iconLevelSelect[td.ID] = (Texture2D)Resources.Load("trackmaps/map_" + td.sceneName, typeof(Texture2D));
+                MainMenu.SP.levelScreenshot[td.ID] = (Texture2D)Resources.Load("levelScreenshots/screen_" + td.sceneName, typeof(Texture2D));
+            }
+        }
     }
 
     public void AppSettingsDidFailWithError(string error) {

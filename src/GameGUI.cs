@@ -41,7 +41,7 @@ public class GameGUI : MonoBehaviour {
 	
 	void Awake(){
 		FPSCounter_frame1 = Time.frameCount;
-		FPSCounter_time1 = Time.time;
+		FPSCounter_time1 = Time.realtimeSinceStartup;
 		
 		SP = this;
 		AudioListener.volume = (PlayerPrefs.GetString("gameVolume","true") == "true" ? GameSettings.MUSIC_VOLUME : 0);
@@ -160,7 +160,7 @@ public class GameGUI : MonoBehaviour {
 	private float FPSCounter_time1;
 	void ReportFPS(){
 		
-		float myfps = (Time.frameCount - FPSCounter_frame1) / (Time.time - FPSCounter_time1);
+		float myfps = (Time.frameCount - FPSCounter_frame1) / (Time.realtimeSinceStartup - FPSCounter_time1);
 		Dictionary<string, string> reportParams = new Dictionary<string, string>();
 		reportParams["Track" + (Application.loadedLevel -1) + "AverageOverFirst30Sec"] = ((int)myfps).ToString();
 		
@@ -176,7 +176,7 @@ public class GameGUI : MonoBehaviour {
 		// this is called so we know if/when framerate drops
 		Invoke("ReportFPS",30.0f);
 		
-		float myfps = (Time.frameCount - FPSCounter_frame1) / (Time.time - FPSCounter_time1);
+		float myfps = (Time.frameCount - FPSCounter_frame1) / (Time.realtimeSinceStartup - FPSCounter_time1);
 		PerformanceSettings.AdjustPhysicsBasedOnFPS((int)myfps);
 		
 		Debug.Log(Time.time + " RaceStart myFPS=" + myfps + " frame=" + Time.frameCount + " avgsmooth=" + 1.0f / Time.smoothDeltaTime + " avg" + 1.0f / Time.deltaTime);

@@ -19,8 +19,10 @@ public class GameSettings : MonoBehaviour {
 	public static void LoadedLevel()
 	{
 		// Reassigning the value applies the stored setting to the new scene's music. This needs a
-		// "Music" object in scenes 0 and 1 and a "GamePrefab" object in later scenes.
-		musicSetting = musicSetting;
+		// "Music" object in scenes 0 and 1 and a "GamePrefab" object in later scenes. A muted
+		// listener reads as off, so then the stored setting is left as it is.
+		if (AudioListener.volume > 0f)
+			musicSetting = musicSetting;
 	}
 	
 	public static bool musicSetting

@@ -13,7 +13,7 @@ public class LoadNextSceneDelayed : MonoBehaviour {
 		System.GC.Collect();
 		yield return new WaitForSeconds(2.0f);
 		
-		if(loadLevel > 0) {
+		if(loadLevel >= 0) {
 			Application.LoadLevel(loadLevel);
 		} else {
 			Application.LoadLevel(Application.loadedLevel + 1);

@@ -210,13 +210,14 @@ public class MINEVELSocialPlugins : MonoBehaviour  {
 	}
 	
     /// <summary>
-    /// Completion callback for postImage. It clears the busy flag, logs the result and runs the
-    /// share-success path.
+    /// Completion callback for postImage. It clears the busy flag, logs the result and, when no
+    /// error came back, runs the share-success path.
     /// </summary>
     void completionHandler( string error, object result )  {
         StopSpin();
         Debug.Log( "FB completionhandler error=" + error + "  res=" + result );
-        FacebookShareSucceeded();
+        if( error == null )
+            FacebookShareSucceeded();
     }
 	
 	void completionHandlerAchievements( string error, object result )  {
@@ -234,7 +235,7 @@ public class MINEVELSocialPlugins : MonoBehaviour  {
 		tempDict["car"] = MainMenuCarSpawner.selectedCarStat.title;
 		tempDict["photoSpeed"] = ((int)Speedlight.flashedSpeed).ToString();
     	MINEVELAnalyticsLayer.TrackEvent("Game_Finish_FB_Posted", "track", Unlocks.GetCurrentSceneIdentifier());
-		Google.analytics.logEvent("Other", "Social", "FacebookShared", "TwitterShared");
+		Google.analytics.logEvent("Other", "Social", "FacebookShared", "FacebookShared");
 		
 		Google.analytics.logPageView("Social/FacebookPosted");
 		
@@ -286,13 +287,15 @@ public class MINEVELSocialPlugins : MonoBehaviour  {
 
 	}
 	/// <summary>
-	/// Posts the stored photo and text, and the result comes back through completionHandler.
+	/// Posts the stored photo and text, and the result comes back through completionHandler. The
+	/// text is cleared, so a later login posts nothing again.
 	/// </summary>
 	private void PostPictureToFacebook()
 	{
 		Debug.Log("PostPictureToFacebook post");
 		Spin();
         Facebook.instance.postImage( facebookPhoto, facebookPostText, completionHandler  );	
+		facebookPostText = string.Empty;
 	}
 	
 	/*
@@ -822,8 +825,8 @@ public class MINEVELSocialPlugins : MonoBehaviour  {
 	
 	/// <summary>
 	/// URL of the photo being converted; empty means the slot is free. ConvertPhotoQue claims the
-	/// slot and textureLoaded or textureLoadFailed releases it, so only one photo is handled at a
-	/// time.
+	/// slot and loads the photo, and textureLoaded or textureLoadFailed releases it, so only one
+	/// photo is handled at a time.
 	/// </summary>
 	string covertingPhoto = string.Empty;
 	IEnumerator ConvertPhotoQue(string path)
@@ -833,6 +836,12 @@ public class MINEVELSocialPlugins : MonoBehaviour  {
 			yield return 0;
 		
 		covertingPhoto = path;
+		WWW www = new WWW(path);
+		yield return www;
+		if (string.IsNullOrEmpty(www.error))
+			textureLoaded(www.texture);
+		else
+			textureLoadFailed(www.error);
 	}
 	/// <summary>
 	/// Gives the texture to every friend whose player id appears in the current URL, then frees the

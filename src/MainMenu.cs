@@ -224,7 +224,8 @@ public class MainMenu : MonoBehaviour {
 	private void gcPlayerLoaded()
 	{
 		if(playerName == "Player" && GameCenterBinding.playerAlias() != string.Empty && GameCenterBinding.playerAlias().Length >= 3){
-			SetPlayerName(GameCenterBinding.playerAlias());
+			playerName = GameCenterBinding.playerAlias();
+			SetPlayerName(playerName);
 		}
 	}
 
@@ -310,7 +311,7 @@ public class MainMenu : MonoBehaviour {
 	private IEnumerator delayedSwitchPopupState (PopupState news){
 		yield return new WaitForSeconds(newScreenDelayFeedbackTime);
 		if(popupState != PopupState.none){
-			MINEVELAnalyticsLayer.EndTimedEvent ("Time_Main_Popup_" + news +  "_" + popupState);
+			MINEVELAnalyticsLayer.EndTimedEvent ("Time_Main_Popup_" + popupState +  "_" + popupState);
 		}
 
 		
@@ -351,18 +352,18 @@ public class MainMenu : MonoBehaviour {
 		gameProgress /= 4;
 
 		int lastReportProgress = Mathf.Clamp(PlayerPrefs.GetInt("lastReportGameProgress", 0),0,100);
-		for(int reportNR = lastReportProgress + 1; reportNR <= gameProgress && reportNR <= 100; reportNR++){
+		for(int reportNR = lastReportProgress + 1; reportNR <= gameProgress * 100 && reportNR <= 100; reportNR++){
 			Dictionary <string, string> data = new Dictionary<string, string> ();
 			data["progress"] = reportNR.ToString();
 			data["totalCars"] = Unlocks.GetUnlockedCars().ToString();
 			data["totalMedals"] = Unlocks.getMedalCount.ToString();
-			data["totalAchievements"] = Achievements.SP.GetTotalAchievements().ToString();
+			data["totalAchievements"] = Achievements.SP.GetGotAchievements().ToString();
 			data["totalSpecials"] = Unlocks.GetTotalSpecials().ToString();
 
 			MINEVELAnalyticsLayer.TrackEvent ("OverallGameProgress", data);
 			Google.analytics.logEvent("Other", "GameProgress", "TotalProgress", reportNR.ToString());
 		}
-		PlayerPrefs.SetInt("lastReportGameProgress", (int)gameProgress);
+		PlayerPrefs.SetInt("lastReportGameProgress", (int)(gameProgress * 100));
 	}
 
 	
@@ -675,6 +676,8 @@ public class MainMenu : MonoBehaviour {
 		for(int i = 0; i < maxLevel; i++){
 			int globalVar = guiScaleWidth * i;
 			int extraSpace = 25;
+			track = Unlocks.trackData[i];
+			reversedTrack = track.title.Contains("(R)");
 
 			
 			bool onScreen = (horScrollPos.x % 1024) < 50 || (horScrollPos.x % 1024) > 974;
@@ -1599,7 +1602,7 @@ public class MainMenu : MonoBehaviour {
 
 				if(title[0] == 'H'){
 					MINEVELAnalyticsLayer.TrackEvent ("Scene_cars_Handling_Button_Press","CarName",  carStats.title);
-				}else if(title[0] == 'S'){
+				}else if(title[0] == 'T'){
 					MINEVELAnalyticsLayer.TrackEvent ("Scene_cars_TopSpeed_Button_Press","CarName",  carStats.title);
 				}else if(title[0] == 'A'){
 					MINEVELAnalyticsLayer.TrackEvent ("Scene_cars_Acceleration_Button_Press","CarName",  carStats.title);
@@ -2349,6 +2352,8 @@ public class MainMenu : MonoBehaviour {
 		while(Application.isWebPlayer && popupState != PopupState.freecredits){
 					yield return 0;
 		}
+		if(PlayerPrefs.GetInt(key,0) == 1)
+			yield break;
 		MINEVELAnalyticsLayer.TrackEvent ("EarnFreeCredits_OpenedUrl","PromoURL", url);
 
 		PlayerPrefs.SetInt("promo_all", PlayerPrefs.GetInt("promo_all",0) + 1);

@@ -122,7 +122,7 @@ public class MainMenuCarSpawner : MonoBehaviour
 		mirror.gameObject.layer = 0;
 		CleanUpMirror(mirror);
 		mirror.parent = car;
-		mirror.localEulerAngles = new Vector3(180, oldCar.transform.localRotation.y - 180, oldCar.transform.localRotation.z);
+		mirror.eulerAngles = new Vector3(180, oldCar.transform.localEulerAngles.y - 180, oldCar.transform.localEulerAngles.z);
 		
 		car.gameObject.AddComponent<Rotator>().ID = i;
 		SetCarColor(car, GetColorByNumber(carColors[i]));

@@ -140,7 +140,7 @@ public class NGUIhooks : MonoBehaviour
 	void SpawnFireWorks()
 	{
 		if (Random.Range(0, 10) < 2)
-			Instantiate(fireWorksPrefab, fireWorksAnchors[Random.Range(0, fireWorksAnchors.Length-1)].position, Quaternion.identity);
+			Instantiate(fireWorksPrefab, fireWorksAnchors[Random.Range(0, fireWorksAnchors.Length)].position, Quaternion.identity);
 	}
 	
 	IEnumerator Start()
@@ -221,8 +221,11 @@ public class NGUIhooks : MonoBehaviour
 		smallIndicatorTexture.SetPixels(0, 0,  HWRIconSmallPhoto.width, HWRIconSmallPhoto.height, smallIcon);
 		
 		smallIndicatorTexture.Apply();
+		RenderTexture.active = null;
 		
-		return smallIndicatorTexture.EncodeToPNG();
+		byte[] png = smallIndicatorTexture.EncodeToPNG();
+		Destroy(smallIndicatorTexture);
+		return png;
 	}
 	
 	public UnityEngine.Texture2D HWRIconSmallPhoto;
@@ -619,7 +622,7 @@ public class NGUIhooks : MonoBehaviour
 			label.text = "0";
 			
 		string value = label.text.Replace(",", string.Empty);
-		int curAmount = int.Parse(value);
+		int curAmount = int.Parse(value, System.Globalization.NumberStyles.AllowThousands);
 		int interval = (amount - curAmount)/30;
 		if (curAmount > 0)
 			Label_CreditsNewEarned.text = "+" + (amount-curAmount).ToString("N0");

@@ -51,7 +51,7 @@ public class Preloader : MonoBehaviour
 		if(!mobilePlatform)
 		{
 			logo1.color = new Color(logo1.color.r, logo1.color.g, logo1.color.b, 0);
-			logo2.color = new Color(logo1.color.r, logo1.color.g, logo1.color.b, 0);
+			logo2.color = new Color(logo2.color.r, logo2.color.g, logo2.color.b, 0);
 			
 			StartCoroutine(SolvovexLogo());
 			

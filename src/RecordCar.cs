@@ -9,6 +9,7 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 
 public class RecordCar : MonoBehaviour {
 
@@ -166,7 +167,7 @@ public class RecordCar : MonoBehaviour {
 	/// false selects real-time playback.
 	/// </summary>
 	public void PlayClipOnTransform(Transform tran, bool isGhost) {
-		if (loadedposCurves[0] == null) {
+		if (loadedposCurves[0].length == 0) {
 			Debug.LogWarning("No recording");
 			return;
 		}
@@ -208,7 +209,7 @@ public class RecordCar : MonoBehaviour {
 		
 		while (line != "Y") {
 			string[] split = line.Split("#"[0]);
-			loadedposCurves[0].AddKey(float.Parse(split[0]), float.Parse(split[1]));
+			loadedposCurves[0].AddKey(float.Parse(split[0], CultureInfo.InvariantCulture), float.Parse(split[1], CultureInfo.InvariantCulture));
 			line = lines[lineCounter++];
 		}
 
@@ -216,7 +217,7 @@ public class RecordCar : MonoBehaviour {
 		
 		while (line != "Z") {
 			string[] split = line.Split("#"[0]);
-			loadedposCurves[1].AddKey(float.Parse(split[0]), float.Parse(split[1]));
+			loadedposCurves[1].AddKey(float.Parse(split[0], CultureInfo.InvariantCulture), float.Parse(split[1], CultureInfo.InvariantCulture));
 			line = lines[lineCounter++];
 		}
 		
@@ -224,7 +225,7 @@ public class RecordCar : MonoBehaviour {
 		
 		while (line != "0") {
 			string[] split = line.Split("#"[0]);
-			loadedposCurves[2].AddKey(float.Parse(split[0]), float.Parse(split[1]));
+			loadedposCurves[2].AddKey(float.Parse(split[0], CultureInfo.InvariantCulture), float.Parse(split[1], CultureInfo.InvariantCulture));
 			line = lines[lineCounter++];
 		}
 		
@@ -232,7 +233,7 @@ public class RecordCar : MonoBehaviour {
 		
 		while (line != "1") {
 			string[] split = line.Split("#"[0]);
-			loadedrotCurves[0].AddKey(float.Parse(split[0]), float.Parse(split[1]));
+			loadedrotCurves[0].AddKey(float.Parse(split[0], CultureInfo.InvariantCulture), float.Parse(split[1], CultureInfo.InvariantCulture));
 			line = lines[lineCounter++];
 		}
 		
@@ -240,7 +241,7 @@ public class RecordCar : MonoBehaviour {
 		
 		while (line != "2") {
 			string[] split = line.Split("#"[0]);
-			loadedrotCurves[1].AddKey(float.Parse(split[0]), float.Parse(split[1]));
+			loadedrotCurves[1].AddKey(float.Parse(split[0], CultureInfo.InvariantCulture), float.Parse(split[1], CultureInfo.InvariantCulture));
 			line = lines[lineCounter++];
 		}
 		
@@ -248,7 +249,7 @@ public class RecordCar : MonoBehaviour {
 		
 		while (line != "3") {
 			string[] split = line.Split("#"[0]);
-			loadedrotCurves[2].AddKey(float.Parse(split[0]), float.Parse(split[1]));
+			loadedrotCurves[2].AddKey(float.Parse(split[0], CultureInfo.InvariantCulture), float.Parse(split[1], CultureInfo.InvariantCulture));
 			line = lines[lineCounter++];
 		}
 		
@@ -256,7 +257,7 @@ public class RecordCar : MonoBehaviour {
 		
 		while (line != "E") {
 			string[] split = line.Split("#"[0]);
-			loadedrotCurves[3].AddKey(float.Parse(split[0]), float.Parse(split[1]));
+			loadedrotCurves[3].AddKey(float.Parse(split[0], CultureInfo.InvariantCulture), float.Parse(split[1], CultureInfo.InvariantCulture));
 			line = lines[lineCounter++];
 		}
 

@@ -81,8 +81,8 @@ public class Skidmarks : MonoBehaviour {
 			//If the last section was the first in the mark, set it's tangent and vectices
 			if (lastSection.lastIndex == -1) {
 				lastSection.tangent = section.tangent;
-				lastSection.posl = section.pos+tangentDir*(markWidth*0.5f);
-				lastSection.posr = section.pos-tangentDir*(markWidth*0.5f);
+				lastSection.posl = lastSection.pos+tangentDir*(markWidth*0.5f);
+				lastSection.posr = lastSection.pos-tangentDir*(markWidth*0.5f);
 			}
 		}
 		// numMarks counts every section ever added, so the returned index is absolute and is

@@ -1,6 +1,10 @@
 // The race's jobs, played on the example's course: countdown, driving, checkpoints, pickups,
 // crashes, drift and airtime, the speed camera, the finish, pause, minimap, sharing, challenges.
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
 using System.Linq;
+using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
 
@@ -213,7 +217,7 @@ public class RaceTests
 	}
 	
 	[Fact]
-	public void CSwitchesToTheMountedCameraAndBack()
+	public void CSwitchesToTheMountedCameraAndBackAndASetTargetIsFollowed()
 	{
 		ToTrack();
 		Engine.Run(5);
@@ -224,6 +228,16 @@ public class RaceTests
 		Play.Key(KeyCode.C);
 		Assert.True(CarCamera.SP.enabled);
 		Assert.Equal(1, PlayerPrefs.GetInt("cameraOptionEnableMove", 0));
+		
+		// A chase camera whose target the scene sets reads that car's rigidbody and follows it.
+		GameObject chase = new GameObject("Chase");
+		chase.SetActive(false);
+		chase.AddComponent<Camera>();
+		chase.AddComponent<CarCamera>().target = PlayerCar.SP.transform;
+		chase.SetActive(true);
+		Engine.Step();
+		Assert.Empty(Engine.exceptions);
+		Assert.InRange(PlayerCar.SP.transform.position.z - chase.transform.position.z, 4, 6);
 	}
 	
 	[Fact]
@@ -415,12 +429,16 @@ public class RaceTests
 		Assert.Equal(Unlocks.Medals.Gold, Unlocks.GetMedalForLevel(0));
 		Assert.True(Achievements.GotAchievement(Achievements.Achievement.Achievement_GoldMedal_0));
 		Assert.True(Achievements.GotAchievement(Achievements.Achievement.Achievement_AllLevelsGold));
-		// Back in the menu, the progress is counted over the filled achievements table.
-		Assert.DoesNotContain("OverallGameProgress", Play.Log(() =>
+		// Back in the menu, the progress is counted over the filled achievements table: each percent
+		// since the 5 the first menu reported, up to (60/60 + 1/5 + 23/40 + 1/20) / 4, with the earned counts.
+		string log = Play.Log(() =>
 		{
 			NGUIhooks.SP.gameObject.SendMessage("FinishScreenBTN_Garage");
 			Engine.Run(3);
-		}));
+		});
+		Assert.Contains("TotalProgress 6\n", log);
+		Assert.Contains("progress=45,totalCars=1,totalMedals=60,totalAchievements=23,totalSpecials=1", log);
+		Assert.DoesNotContain("TotalProgress 46", log);
 	}
 	
 	[Fact]
@@ -488,6 +506,15 @@ public class RaceTests
 		Assert.Contains("TwitterAndroid.showLoginDialog", log);
 		Assert.Contains("loginDidFailEvent", log);
 		int credits = PlayerPrefs.GetInt("PlayerCredits", 0);
+		// A later sign-in posts the waiting photo once; the post's error pays nothing.
+		log = Play.Log(() =>
+		{
+			FacebookManager.loginSucceededEvent();
+			FacebookManager.loginSucceededEvent();
+		});
+		Assert.Single(Regex.Matches(log, "Facebook.postImage"));
+		Assert.DoesNotContain("Posted to Facebook", log);
+		Assert.Equal(credits, PlayerPrefs.GetInt("PlayerCredits", 0));
 		MINEVELSocialPlugins.SP.gameObject.SendMessage("postSucceeded");
 		MINEVELSocialPlugins.SP.gameObject.SendMessage("facebookComposerCompletedEvent", true);
 		Assert.Equal(credits + 2500, PlayerPrefs.GetInt("PlayerCredits", 0));
@@ -495,7 +522,7 @@ public class RaceTests
 	}
 	
 	[Fact]
-	public void AcceptedChallengeSetsTrackAndGhostTimeAndSendingAsksSignIn()
+	public void AcceptedChallengeSetsTrackAndGhostTimeSendingAsksSignInAndFriendsGetPhotos()
 	{
 		Play.Boot();
 		GameCenterChallenge challenge = new GameCenterChallenge { score = new GameCenterScore { category = "track1", value = 3000 } };
@@ -512,6 +539,19 @@ public class RaceTests
 		string log = Play.Log(() => MINEVELSocialPlugins.SendGCChallenge(0, "G:1"));
 		Assert.Contains("GameCenterBinding.authenticateLocalPlayer", log);
 		Assert.DoesNotContain("issueScoreChallenge", log);
+		
+		// The friends to challenge get their photos one after another from the files saved for them.
+		string dir = Directory.CreateTempSubdirectory().FullName;
+		MINEVELSocialPlugins social = MINEVELSocialPlugins.SP;
+		social.gameObject.SendMessage("playerDataLoaded", new List<GameCenterPlayer> { new GameCenterPlayer { playerId = "G1" }, new GameCenterPlayer { playerId = "G2" } });
+		foreach(string id in new string[] { "G1", "G2" })
+		{
+			File.WriteAllBytes(Path.Combine(dir, id + ".png"), new byte[0]);
+			social.gameObject.SendMessage("profilePhotoLoaded", Path.Combine(dir, id + ".png"));
+		}
+		Engine.Run(0.1f);
+		Assert.Equal("file://" + Path.Combine(dir, "G2.png"), social.gcFriendlist[1].texture.name);
+		Assert.NotNull(social.gcFriendlist[0].texture);
 	}
 	
 	[Fact]
@@ -534,8 +574,13 @@ public class RaceTests
 	{
 		float[] bests = { 40, 20 };
 		float[] expected = { 35, 20 };
+		CultureInfo comma = (CultureInfo)CultureInfo.InvariantCulture.Clone();
+		comma.NumberFormat.NumberDecimalSeparator = ",";
+		comma.NumberFormat.NumberGroupSeparator = ".";
 		for(int i = 0; i < 2; i++)
 		{
+			// The second run on a device whose locale writes decimals with a comma.
+			CultureInfo.CurrentCulture = i == 0 ? CultureInfo.InvariantCulture : comma;
 			ToTrack();
 			Unlocks.SubmitNewTime(0, bests[i]);
 			Application.LoadLevel("Coast");
@@ -544,5 +589,6 @@ public class RaceTests
 			float at = 8 * 30 / expected[i];
 			Assert.InRange(GhostCar.SP.transform.position.z, 147.84f + (at - 7) * 38.4f - 10, 147.84f + (at - 7) * 38.4f + 3);
 		}
+		CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
 	}
 }

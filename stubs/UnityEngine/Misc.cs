@@ -1,5 +1,5 @@
 // Stand-in for Unity's engine: Time, PlayerPrefs, Debug, Screen, SystemInfo, QualitySettings, RenderSettings,
-// Resources, TextAsset and ScriptableObject.
+// Resources, TextAsset, WWW (file URLs) and ScriptableObject.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -78,11 +78,6 @@ namespace UnityEngine
 		}
 	}
 
-	public struct Resolution
-	{
-		public int width;
-	}
-
 	public static class Screen
 	{
 		public static bool fullScreen;
@@ -91,7 +86,6 @@ namespace UnityEngine
 		public static int width { get { return 1024; } }
 		public static int height { get { return 768; } }
 		public static float dpi { get { return 96f; } }
-		public static Resolution currentResolution { get { return new Resolution { width = 1024 }; } }
 
 		internal static void Reset()
 		{
@@ -138,6 +132,24 @@ namespace UnityEngine
 	public class TextAsset : Object
 	{
 		public string text;
+	}
+
+	/// <summary>
+	/// A download of a file:// URL, done at once: error when there is no such file, else texture, a
+	/// blank placeholder named after the URL, as nothing renders.
+	/// </summary>
+	public class WWW
+	{
+		public string error;
+		public Texture2D texture;
+
+		public WWW(string url)
+		{
+			if (File.Exists(url.Replace("file://", string.Empty)))
+				texture = new Texture2D(64, 64) { name = url };
+			else
+				error = "No file at " + url;
+		}
 	}
 
 	public class ScriptableObject : Object
