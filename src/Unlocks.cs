@@ -157,15 +157,15 @@ public class Unlocks : MonoBehaviour
 
 	public static int GetTotalSpecials()
 	{
-		int num = 0;
+		int count = 0;
 		for (int i = 0; i < Unlocks.GetTotalLevels(); i++)
 		{
 			if (Unlocks.HasSpecialPickupForLevel(Unlocks.trackData[i]))
 			{
-				num++;
+				count++;
 			}
 		}
-		return num;
+		return count;
 	}
 
 	public static TrackData GetCurrentTrack()
@@ -212,27 +212,27 @@ public class Unlocks : MonoBehaviour
 		Unlocks.getUnlockedLevels = 0;
 		for (int i = 0; i < Unlocks.GetTotalLevels(); i++)
 		{
-			float @float = PlayerPrefs.GetFloat("BestTimeLevel_" + Unlocks.trackData[i].legacyHighscoreID, -1f);
-			Unlocks.bestTimes.Add(@float);
-			Unlocks.Medals medals = Unlocks.Medals.None;
-			if (@float > 0f)
+			float bestTime = PlayerPrefs.GetFloat("BestTimeLevel_" + Unlocks.trackData[i].legacyHighscoreID, -1f);
+			Unlocks.bestTimes.Add(bestTime);
+			Unlocks.Medals medal = Unlocks.Medals.None;
+			if (bestTime > 0f)
 			{
-				if (@float <= Unlocks.trackData[i].goldTime)
+				if (bestTime <= Unlocks.trackData[i].goldTime)
 				{
-					medals = Unlocks.Medals.Gold;
+					medal = Unlocks.Medals.Gold;
 				}
-				else if (@float <= Unlocks.trackData[i].silverTime)
+				else if (bestTime <= Unlocks.trackData[i].silverTime)
 				{
-					medals = Unlocks.Medals.Silver;
+					medal = Unlocks.Medals.Silver;
 				}
-				else if (@float <= Unlocks.trackData[i].bronzeTime)
+				else if (bestTime <= Unlocks.trackData[i].bronzeTime)
 				{
-					medals = Unlocks.Medals.Bronze;
+					medal = Unlocks.Medals.Bronze;
 				}
-				Unlocks.getMedalCount += (int)medals;
+				Unlocks.getMedalCount += (int)medal;
 				Unlocks.getUnlockedLevels++;
 			}
-			Unlocks.medals.Add(medals);
+			Unlocks.medals.Add(medal);
 		}
 		Unlocks.getUnlockedLevels = Mathf.Max(1, Unlocks.getUnlockedLevels);
 	}
@@ -287,35 +287,35 @@ public class Unlocks : MonoBehaviour
 
 	public static int GetCreditsForMEdalAndLevel(int level, Unlocks.Medals med)
 	{
-		int num = (level + 1) * 1000;
-		int result = (int)((float)num * 0.5f);
+		int levelCredits = (level + 1) * 1000;
+		int result = (int)(levelCredits * 0.5f);
 		if (med == Unlocks.Medals.Silver)
 		{
-			result = (int)((float)num * 0.3f);
+			result = (int)(levelCredits * 0.3f);
 		}
 		else if (med == Unlocks.Medals.Bronze)
 		{
-			result = (int)((float)num * 0.2f);
+			result = (int)(levelCredits * 0.2f);
 		}
 		return result;
 	}
 
 	public static int GetTotalCreditsForMEdalAndLevel(int level, Unlocks.Medals unlockedMedal, Unlocks.Medals currentMedal)
 	{
-		int num = 0;
+		int credits = 0;
 		if (unlockedMedal != currentMedal)
 		{
-			num += Unlocks.GetCreditsForMEdalAndLevel(level, unlockedMedal);
+			credits += Unlocks.GetCreditsForMEdalAndLevel(level, unlockedMedal);
 		}
 		if (unlockedMedal > Unlocks.Medals.Silver && currentMedal < Unlocks.Medals.Silver)
 		{
-			num += Unlocks.GetCreditsForMEdalAndLevel(level, Unlocks.Medals.Silver);
+			credits += Unlocks.GetCreditsForMEdalAndLevel(level, Unlocks.Medals.Silver);
 		}
 		if (unlockedMedal > Unlocks.Medals.Bronze && currentMedal < Unlocks.Medals.Bronze)
 		{
-			num += Unlocks.GetCreditsForMEdalAndLevel(level, Unlocks.Medals.Bronze);
+			credits += Unlocks.GetCreditsForMEdalAndLevel(level, Unlocks.Medals.Bronze);
 		}
-		return num;
+		return credits;
 	}
 
 	public static float GetTimeFor(TrackData level, Unlocks.Medals medal)
@@ -348,15 +348,15 @@ public class Unlocks : MonoBehaviour
 
 	public static int GetUnlockedCars()
 	{
-		int num = 0;
+		int count = 0;
 		for (int i = 0; i < Unlocks.GetTotalCars(); i++)
 		{
 			if (Unlocks.HasUnlockedCar(Unlocks.GetCarStats(i)))
 			{
-				num++;
+				count++;
 			}
 		}
-		return num;
+		return count;
 	}
 
 	public static void AddToRankedList(int levelNR, float time)
@@ -393,14 +393,14 @@ public class Unlocks : MonoBehaviour
 		List<Unlocks.ScoreEntry> list = new List<Unlocks.ScoreEntry>();
 		for (int i = 0; i < 10; i++)
 		{
-			float @float = PlayerPrefs.GetFloat("LocalScores_" + level.legacyHighscoreID + "_" + i, 0f);
-			if (@float == 0f)
+			float time = PlayerPrefs.GetFloat("LocalScores_" + level.legacyHighscoreID + "_" + i, 0f);
+			if (time == 0f)
 			{
 				break;
 			}
 			Unlocks.ScoreEntry scoreEntry = new Unlocks.ScoreEntry();
 			scoreEntry.rank = i + 1;
-			scoreEntry.time = @float;
+			scoreEntry.time = time;
 			scoreEntry.name = PlayerPrefs.GetString("playerName", "Player");
 			list.Add(scoreEntry);
 		}
