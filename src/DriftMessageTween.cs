@@ -9,7 +9,7 @@ public class DriftMessageTween : MonoBehaviour
 {
 	float startTime;
 	float currentTime;
-	UILabel bla;
+	UILabel label;
 	bool counting;
 	
 	TweenScale beginScale;
@@ -19,8 +19,8 @@ public class DriftMessageTween : MonoBehaviour
 	
 	void Start()
 	{
-		bla = GetComponent<UILabel>();
-		bla.text = string.Empty;
+		label = GetComponent<UILabel>();
+		label.text = string.Empty;
 		// Tweens are taken by component order, so the object needs at least two TweenScale and
 		// three TweenColor components.
 		beginScale = GetComponents<TweenScale>()[0];
@@ -43,7 +43,7 @@ public class DriftMessageTween : MonoBehaviour
 	
 	public void SetText(string text)
 	{
-		bla.text = text;
+		label.text = text;
 		
 		if (!counting)
 		Begin();
@@ -88,7 +88,7 @@ public class DriftMessageTween : MonoBehaviour
 		endScale.enabled = true;
 		beginColor.enabled = true;
 		
-		bla.color = Color.white;
+		label.color = Color.white;
 		
 		counting = false;
 	}
@@ -103,7 +103,7 @@ public class DriftMessageTween : MonoBehaviour
 		flashColor.enabled = false;
 		endScale.enabled = true;
 		
-		bla.color = Color.red;
+		label.color = Color.red;
 		
 		counting = false;
 	}

@@ -64,7 +64,7 @@ public class Pickup : MonoBehaviour
 			this.collected = true;
 			if (this.pickupType == PickupType.Credits)
 			{
-				if (!NGUIhooks.SP.pickupMessageTween.bla.text.Contains(" Cash!"))
+				if (!NGUIhooks.SP.pickupMessageTween.label.text.Contains(" Cash!"))
 				{
 					PickupMessageTween.pickupCounter = 0;
 				}
@@ -74,7 +74,7 @@ public class Pickup : MonoBehaviour
 			}
 			else if (this.pickupType == PickupType.Nitro)
 			{
-				if (!NGUIhooks.SP.pickupMessageTween.bla.text.Contains("nitro"))
+				if (!NGUIhooks.SP.pickupMessageTween.label.text.Contains("nitro"))
 				{
 					PickupMessageTween.pickupCounter = 0;
 				}

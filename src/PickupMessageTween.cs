@@ -5,7 +5,7 @@ public class PickupMessageTween : MonoBehaviour
 {
 	private float lastTime;
 	private float currentTime;
-	public UILabel bla;
+	public UILabel label;
 	public static int pickupCounter;
 	private bool counting;
 	private TweenScale beginScale;
@@ -15,8 +15,8 @@ public class PickupMessageTween : MonoBehaviour
 
 	private void Start()
 	{
-		this.bla = base.GetComponent<UILabel>();
-		this.bla.text = string.Empty;
+		this.label = base.GetComponent<UILabel>();
+		this.label.text = string.Empty;
 		this.beginScale = base.GetComponents<TweenScale>()[0];
 		this.beginColor = base.GetComponents<TweenColor>()[0];
 		this.endScale = base.GetComponents<TweenScale>()[1];
@@ -41,7 +41,7 @@ public class PickupMessageTween : MonoBehaviour
 	{
 		PickupMessageTween.pickupCounter += count;
 		this.lastTime = Time.time;
-		this.bla.text = text;
+		this.label.text = text;
 		if (!this.counting)
 		{
 			this.Begin();
@@ -73,7 +73,7 @@ public class PickupMessageTween : MonoBehaviour
 
 	public void Stop(bool flushToilets)
 	{
-		if (!flushToilets && this.bla.text.Contains("Toilet"))
+		if (!flushToilets && this.label.text.Contains("Toilet"))
 		{
 			return;
 		}
@@ -89,7 +89,7 @@ public class PickupMessageTween : MonoBehaviour
 		this.flashColor.enabled = false;
 		this.endScale.enabled = true;
 		this.beginColor.enabled = true;
-		this.bla.color = Color.white;
+		this.label.color = Color.white;
 		this.counting = false;
 	}
 }

@@ -208,7 +208,7 @@ public class RaceTests
 				Assert.Equal(0, PlayerCar.SP.transform.position.x, 1);
 				continue;
 			}
-			Assert.Equal("Press R to reset", NGUIhooks.SP.pickupMessageTween.bla.text);
+			Assert.Equal("Press R to reset", NGUIhooks.SP.pickupMessageTween.label.text);
 			Play.Key(KeyCode.R);
 			Assert.Equal(106, PlayerCar.SP.transform.position.z, 1);
 			Assert.Equal(0, PlayerCar.SP.transform.position.x, 1);
@@ -268,17 +268,17 @@ public class RaceTests
 		Engine.Run(4.1f);
 		Hold(KeyCode.Space, true);
 		DriveTo(0, 125);
-		Assert.Equal("+20 Cash!", NGUIhooks.SP.pickupMessageTween.bla.text);
+		Assert.Equal("+20 Cash!", NGUIhooks.SP.pickupMessageTween.label.text);
 		Hold(KeyCode.Space, false);
 		float boost = GameGUI.SP.boostLeft;
 		DriveTo(0, 140);
-		Assert.Equal("+40 Cash!", NGUIhooks.SP.pickupMessageTween.bla.text);
+		Assert.Equal("+40 Cash!", NGUIhooks.SP.pickupMessageTween.label.text);
 		Assert.Equal("40", NGUIhooks.SP.creditsLabel.text);
 		DriveTo(0, 175);
-		Assert.Equal("Extra nitro!", NGUIhooks.SP.pickupMessageTween.bla.text);
+		Assert.Equal("Extra nitro!", NGUIhooks.SP.pickupMessageTween.label.text);
 		Assert.Equal(Mathf.Min(boost + 8, GameGUI.SP.boostMax), GameGUI.SP.boostLeft, 2);
 		DriveTo(0, 235);
-		Assert.Equal("Found special pick up 1/20", NGUIhooks.SP.pickupMessageTween.bla.text);
+		Assert.Equal("Found special pick up 1/20", NGUIhooks.SP.pickupMessageTween.label.text);
 		NGUIhooks.SP.gameObject.SendMessage("PauseScreenBTN_Restart");
 		Engine.Run(1);
 		Assert.NotNull(GameObject.Find("PickupCredits"));
@@ -306,7 +306,7 @@ public class RaceTests
 		Engine.Run(4.1f);
 		DriveTo(10, 756.5f, 40);
 		Engine.Run(0.2f);
-		Assert.Equal("1 Toilet down!", NGUIhooks.SP.pickupMessageTween.bla.text);
+		Assert.Equal("1 Toilet down!", NGUIhooks.SP.pickupMessageTween.label.text);
 		Play.Key(KeyCode.R);
 		DriveTo(-10, 855.5f, 30);
 		Engine.Run(0.2f);
