@@ -51,8 +51,8 @@ public class GhostCar : MonoBehaviour
 		}
 	}
 	
-	public bool HasCheckpoint(GameObject goo)
+	public bool HasCheckpoint(GameObject checkpoint)
 	{
-		return passedCheckpoints.Contains(goo);
+		return passedCheckpoints.Contains(checkpoint);
 	}
 }

@@ -14,11 +14,8 @@ public class Pickup : MonoBehaviour
 	{
 		if (HWRUtils.IsMobile())
 		{
-			Animation[] componentsInChildren = base.GetComponentsInChildren<Animation>();
-			Animation[] array = componentsInChildren;
-			for (int i = 0; i < array.Length; i++)
+			foreach (Animation animation in base.GetComponentsInChildren<Animation>())
 			{
-				Animation animation = array[i];
 				animation.playAutomatically = false;
 				animation.Stop();
 			}
@@ -54,8 +51,8 @@ public class Pickup : MonoBehaviour
 
 	private void OnTriggerEnter(Collider other)
 	{
-		PlayerCar component = other.transform.root.GetComponent<PlayerCar>();
-		if (component != null)
+		PlayerCar car = other.transform.root.GetComponent<PlayerCar>();
+		if (car != null)
 		{
 			if (this.collected)
 			{
@@ -94,16 +91,10 @@ public class Pickup : MonoBehaviour
 			else
 			{
 				Unlocks.GetSpecialPickupForLevel(Unlocks.GetCurrentTrack());
-				NGUIhooks.SP.pickupMessageTween.SetText(string.Concat(new object[]
-				{
-					"Found special pick up ",
-					Unlocks.GetTotalSpecials(),
-					"/",
-					Unlocks.GetTotalAvailableTracks()
-				}), 0);
+				NGUIhooks.SP.pickupMessageTween.SetText("Found special pick up " + Unlocks.GetTotalSpecials() + "/" + Unlocks.GetTotalAvailableTracks(), 0);
 				MINEVELAnalyticsLayer.TrackEvent("Game_Special_Collect", "track", Unlocks.GetCurrentSceneIdentifier());
 			}
-			GameGUI.SP.audio.pitch = 1f + (float)PickupMessageTween.pickupCounter / 25f;
+			GameGUI.SP.audio.pitch = 1f + PickupMessageTween.pickupCounter / 25f;
 			GameGUI.SP.audio.PlayOneShot(this.sound);
 			UnityEngine.Object.Destroy(base.gameObject);
 		}

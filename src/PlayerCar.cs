@@ -95,27 +95,27 @@ public class PlayerCar : MonoBehaviour
 		}
 		else
 		{
-			Waypoint component = other.GetComponent<Waypoint>();
-			if (component != null && (this.lastWaypoint == null || !(component == this.lastWaypoint)))
+			Waypoint waypoint = other.GetComponent<Waypoint>();
+			if (waypoint != null && (this.lastWaypoint == null || waypoint != this.lastWaypoint))
 			{
-				this.NewWaypoint(component);
+				this.NewWaypoint(waypoint);
 			}
 		}
 	}
 
-	private void PassedCheckpoint(GameObject obj)
+	private void PassedCheckpoint(GameObject checkpoint)
 	{
 		if (Time.timeSinceLevelLoad <= 5f)
 		{
 			return;
 		}
-		if (!this.passedCheckpoints.Contains(obj.gameObject) && !GameGUI.SP.HaveFinished())
+		if (!this.passedCheckpoints.Contains(checkpoint) && !GameGUI.SP.HaveFinished())
 		{
-			this.passedCheckpoints.Add(obj);
-			bool dieselBonus = !GhostCar.SP.HasCheckpoint(obj);
-			if (!obj.name.Contains("Finish"))
+			this.passedCheckpoints.Add(checkpoint);
+			bool aheadOfGhost = !GhostCar.SP.HasCheckpoint(checkpoint);
+			if (!checkpoint.name.Contains("Finish"))
 			{
-				GameGUI.SP.PassedCheckpoint(dieselBonus, this.wpDiff);
+				GameGUI.SP.PassedCheckpoint(aheadOfGhost, this.wpDiff);
 			}
 			Dictionary<string, string> customData = new Dictionary<string, string>
 			{
@@ -168,8 +168,8 @@ public class PlayerCar : MonoBehaviour
 		}
 		if (this.lastWaypoint != null && wp.isFinish)
 		{
-			UnityEngine.Object[] array = UnityEngine.Object.FindObjectsOfType(typeof(Waypoint));
-			if ((float)this.passedWPs.Count >= (float)array.Length * 0.8f)
+			UnityEngine.Object[] waypoints = UnityEngine.Object.FindObjectsOfType(typeof(Waypoint));
+			if (this.passedWPs.Count >= waypoints.Length * 0.8f)
 			{
 				GameGUI.SP.Finished();
 			}
@@ -191,11 +191,11 @@ public class PlayerCar : MonoBehaviour
 			{
 				return;
 			}
-			foreach (KeyValuePair<Waypoint, float> current in this.passedWPs)
+			foreach (KeyValuePair<Waypoint, float> passed in this.passedWPs)
 			{
-				if (current.Key == GhostCar.SP.lastWP)
+				if (passed.Key == GhostCar.SP.lastWP)
 				{
-					this.wpDiff = GhostCar.SP.waypoints[GhostCar.SP.lastWP] - current.Value;
+					this.wpDiff = GhostCar.SP.waypoints[GhostCar.SP.lastWP] - passed.Value;
 				}
 			}
 		}
@@ -205,11 +205,11 @@ public class PlayerCar : MonoBehaviour
 			{
 				return;
 			}
-			foreach (KeyValuePair<Waypoint, float> current2 in GhostCar.SP.waypoints)
+			foreach (KeyValuePair<Waypoint, float> ghostPassed in GhostCar.SP.waypoints)
 			{
-				if (this.lastWaypoint == current2.Key)
+				if (this.lastWaypoint == ghostPassed.Key)
 				{
-					this.wpDiff = current2.Value - this.passedWPs[this.lastWaypoint];
+					this.wpDiff = ghostPassed.Value - this.passedWPs[this.lastWaypoint];
 				}
 			}
 		}
