@@ -36,7 +36,7 @@ public class MainMenu : MonoBehaviour {
 	public Transform bgImagePlane, bgImagePlane2, bgDotted;
 	public Texture2D logo;
 	public Texture2D iconBack, iconNext, dotBlack, dotWhite, dotGold, dotSilver, dotBronze, dotNoCar;
-	float bla = 1;
+	float fadeInAlpha = 1;
 	public Texture2D[] iconLevelSelect;
 	public Texture2D[] medals;
 	public AudioClip clickSound, paintSound, nitroFillSound, switchSound, wooshSound, buySound;
@@ -211,7 +211,7 @@ public class MainMenu : MonoBehaviour {
 	}
 
 	private void CalculateIAPRibbons(int compareNR){
-		float creditsToBeat = (float)Unlocks.IAPcredits[compareNR] / (float)Unlocks.IAPcredits[0];
+		float creditsToBeat = (float)Unlocks.IAPcredits[compareNR] / Unlocks.IAPcredits[0];
 		float moneyToSpend = (int)(Unlocks.IAPprices[compareNR]/Unlocks.IAPprices[0]);
 		int percentage = (int)Mathf.Round((1 - moneyToSpend / creditsToBeat) * 20) * 5;
 		percentage = Mathf.Clamp(percentage,5,95);
@@ -240,7 +240,7 @@ public class MainMenu : MonoBehaviour {
 		RecalculateGameProgress();
 		PerformanceSettings.Init();
 
-		var showCB = MINEVELChartboost.PollChartBoost(MINEVELChartboost.ChartBoostLocation.MainMenu);
+		MINEVELChartboost.PollChartBoost(MINEVELChartboost.ChartBoostLocation.MainMenu);
 		EtceteraAndroid.askForReview(2, 6, 6, "Do you like this game?", "Please review the game if you do! Good reviews will make updates possible!", GameSettings.HWRBuildSettings.IsAmazon());
 
 		while(!DaltavikAPI.SP.HasLoadedSettings()){
@@ -280,11 +280,11 @@ public class MainMenu : MonoBehaviour {
 			carCamera.transform.localEulerAngles = new Vector3(carCamera.transform.localEulerAngles.x,180,carCamera.transform.localEulerAngles.z);
 		}
 		carSelectCircle.enabled = false;
-		bool sett = news != MainMenuState.selectCar;
+		bool showBackground = news != MainMenuState.selectCar;
 		if(bgDotted != null && bgDotted.renderer != null){
-			bgDotted.renderer.enabled = sett;
-			bgImagePlane2.renderer.enabled = sett;
-			bgImagePlane.renderer.enabled = sett;
+			bgDotted.renderer.enabled = showBackground;
+			bgImagePlane2.renderer.enabled = showBackground;
+			bgImagePlane.renderer.enabled = showBackground;
 		}
 
 
@@ -392,7 +392,7 @@ public class MainMenu : MonoBehaviour {
 
 		if(!HWRUtils.IsMobile()){
 			int adFix = 0;
-			if(GameSettings.HWRBuildSettings.IsA10WithSPILAPI() && GUI.Button(new Rect(10, 768 - a10Button.height - 110, a10Button.width, a10Button.height),a10Button,nullStyle) && popupState == PopupState.none){
+			if(GameSettings.HWRBuildSettings.IsA10WithSPILAPI() && GUI.Button(new Rect(10, guiScaleHeight - a10Button.height - 110, a10Button.width, a10Button.height),a10Button,nullStyle) && popupState == PopupState.none){
 				ClickSound();
 				urlOpenHintWillGoBacKTo = popupState;
 				if(Application.isWebPlayer){
@@ -400,7 +400,7 @@ public class MainMenu : MonoBehaviour {
 				}
 				HWRUtils.FriendlyOpenURL("http://www.EVTENIX.example/");
 			}
-			if(GUI.Button(new Rect(guiScaleWidth - available_ios.width - 10, 768 - available_ios.height - 210 - adFix, available_ios.width, available_ios.height),available_ios, nullStyle)&& popupState == PopupState.none){
+			if(GUI.Button(new Rect(guiScaleWidth - available_ios.width - 10, guiScaleHeight - available_ios.height - 210 - adFix, available_ios.width, available_ios.height),available_ios, nullStyle)&& popupState == PopupState.none){
 				ClickSound();
 				urlOpenHintWillGoBacKTo = popupState;
 				if(Application.isWebPlayer){
@@ -408,7 +408,7 @@ public class MainMenu : MonoBehaviour {
 				}
 				HWRUtils.FriendlyOpenURL("https://itunes.apple.com/us/app/highway-rally/id572534263?ls=1&mt=8");
 			}
-			if(GUI.Button(new Rect(guiScaleWidth - available_google.width - 10, 768 - available_google.height - 160 - adFix, available_google.width, available_google.height),available_google, nullStyle) && popupState == PopupState.none){
+			if(GUI.Button(new Rect(guiScaleWidth - available_google.width - 10, guiScaleHeight - available_google.height - 160 - adFix, available_google.width, available_google.height),available_google, nullStyle) && popupState == PopupState.none){
 				ClickSound();
 				urlOpenHintWillGoBacKTo = popupState;
 				if(Application.isWebPlayer){
@@ -417,7 +417,7 @@ public class MainMenu : MonoBehaviour {
 				HWRUtils.FriendlyOpenURL("http://play.google.com/store/apps/details?id=com.spilgames.highwayrally");
 			}
 			
-			if(GUI.Button(new Rect(guiScaleWidth - available_amazon.width - 10, 768 - available_amazon.height - 110 - adFix, available_amazon.width, available_amazon.height),available_amazon, nullStyle)&& popupState == PopupState.none){
+			if(GUI.Button(new Rect(guiScaleWidth - available_amazon.width - 10, guiScaleHeight - available_amazon.height - 110 - adFix, available_amazon.width, available_amazon.height),available_amazon, nullStyle)&& popupState == PopupState.none){
 				ClickSound();
 				urlOpenHintWillGoBacKTo = popupState;
 				if(Application.isWebPlayer){
@@ -601,7 +601,7 @@ public class MainMenu : MonoBehaviour {
 
 		int maxLevel = Unlocks.GetTotalLevels();
 		int level = (int)Mathf.Clamp( Mathf.Round(horScrollPos.x / guiScaleWidth), 0,maxLevel);
-		TrackData track = (Unlocks.trackData[level]);
+		TrackData track = Unlocks.trackData[level];
 		bool reversedTrack = track.title.Contains("(R)");
 		if(M2HIAP.canBuyCredits && !Tutorial.DoingTutorial()){
 			GUI.DrawTexture(new Rect(332, 83, carSelect_Credits.width,carSelect_Credits.height),TextureFeedback(carSelect_Credits, carSelect_CreditsPressed), ScaleMode.ScaleAndCrop);
@@ -674,23 +674,23 @@ public class MainMenu : MonoBehaviour {
 			, false, false);
 
 		for(int i = 0; i < maxLevel; i++){
-			int globalVar = guiScaleWidth * i;
+			int pageX = guiScaleWidth * i;
 			int extraSpace = 25;
 			track = Unlocks.trackData[i];
 			reversedTrack = track.title.Contains("(R)");
 
 			
-			bool onScreen = (horScrollPos.x % 1024) < 50 || (horScrollPos.x % 1024) > 974;
+			bool onScreen = (horScrollPos.x % guiScaleWidth) < 50 || (horScrollPos.x % guiScaleWidth) > 974;
 			if((onScreen && i == level) || (!onScreen && i >= level - 1 && i <= level + 1)){
 				int cost = Unlocks.GetLevelUnlockCosts(i);
 				if(popupState == PopupState.none && Tutorial.HasFinishedTutorial()){//track/highscore tab
-					if(GUI.Button(new Rect(704 + globalVar,138+extraSpace,95,50),string.Empty, nullStyle)) {
+					if(GUI.Button(new Rect(704 + pageX,138+extraSpace,95,50),string.Empty, nullStyle)) {
 						MINEVELAnalyticsLayer.TrackEvent ("Scene_Track_Track_Tab","track", (i+1) +  "");
 
 						ClickSound();
 						showTrack = true;
 					}
-					if(GUI.Button(new Rect(797 + globalVar, 136+extraSpace, 138, 50),string.Empty, nullStyle)) {					
+					if(GUI.Button(new Rect(797 + pageX, 136+extraSpace, 138, 50),string.Empty, nullStyle)) {					
 						MINEVELAnalyticsLayer.TrackEvent ("Scene_Track_Highscores_Tab","track", (i+1) +  "");
 
 						ClickSound();
@@ -699,8 +699,8 @@ public class MainMenu : MonoBehaviour {
 				}
 				if(GameCenterBinding.isGameCenterAvailable() && !Tutorial.DoingTutorial()){//go to leaderboards
 
-					GUI.DrawTexture(new Rect(globalVar + 970, 158, gamecenterIcon.width, gamecenterIcon.height),	TextureFeedback(gamecenterIcon,gamecenterIcon_pressed), ScaleMode.ScaleAndCrop);
-					if(popupState == PopupState.none && GUI.Button(new Rect(globalVar + 970, 158, gamecenterIcon.width, gamecenterIcon.height),string.Empty, nullStyle)) {
+					GUI.DrawTexture(new Rect(pageX + 970, 158, gamecenterIcon.width, gamecenterIcon.height),	TextureFeedback(gamecenterIcon,gamecenterIcon_pressed), ScaleMode.ScaleAndCrop);
+					if(popupState == PopupState.none && GUI.Button(new Rect(pageX + 970, 158, gamecenterIcon.width, gamecenterIcon.height),string.Empty, nullStyle)) {
 
 						ClickSound();
 						ClickedTexture(gamecenterIcon);
@@ -715,28 +715,28 @@ public class MainMenu : MonoBehaviour {
 
 
 				if(showTrack){
-					bool locked2 = !Unlocks.CanPlayTrack(i);
-					CenterTexture(globalVar + 512, 415 + extraSpace, trackselect_Background);
+					bool trackLocked = !Unlocks.CanPlayTrack(i);
+					CenterTexture(pageX + 512, 415 + extraSpace, trackselect_Background);
 					
-					CenterTexture(globalVar + 295, 319 + extraSpace, iconLevelSelect[track.ID]);
+					CenterTexture(pageX + 295, 319 + extraSpace, iconLevelSelect[track.ID]);
 					if(Unlocks.HasSpecialPickupForLevel(track)){
-						GUI.DrawTexture(new Rect(globalVar + 27, 266+extraSpace, 95, 95), trackselect_SpecialPickupON);
+						GUI.DrawTexture(new Rect(pageX + 27, 266+extraSpace, 95, 95), trackselect_SpecialPickupON);
 					}
 					
 					
 					Texture2D medal = medals[(int)Unlocks.GetMedalForLevel(i)];
 					if(medal != medals[0]){
-						PlainTexture(globalVar + 24, 156 + extraSpace, medal);
+						PlainTexture(pageX + 24, 156 + extraSpace, medal);
 					}
 					//Time Goals
 					if((int)Unlocks.GetMedalForLevel(i) >= 1){
-						GUI.DrawTexture(new Rect(globalVar + 294 + 98, 540, 50, 50), medals[1]);
+						GUI.DrawTexture(new Rect(pageX + 294 + 98, 540, 50, 50), medals[1]);
 					}
 					if((int)Unlocks.GetMedalForLevel(i) >= 2){
-						GUI.DrawTexture(new Rect(globalVar + 145, 521, 50, 50), medals[2]);
+						GUI.DrawTexture(new Rect(pageX + 145, 521, 50, 50), medals[2]);
 					}
 					if((int)Unlocks.GetMedalForLevel(i) >= 3){
-						GUI.DrawTexture(new Rect(globalVar + 294 - 26, 472, 50, 50), medals[3]);
+						GUI.DrawTexture(new Rect(pageX + 294 - 26, 472, 50, 50), medals[3]);
 					}
 					
 					string bestTime = "--:--.--";
@@ -746,62 +746,62 @@ public class MainMenu : MonoBehaviour {
 
 					
 
-					if(!locked2){
-						SmallText(globalVar + 300, 650 + extraSpace,"Your best time: " + bestTime);
+					if(!trackLocked){
+						SmallText(pageX + 300, 650 + extraSpace,"Your best time: " + bestTime);
 					}else{
-						SmallText(globalVar + 300, 650 + extraSpace,"TRACK LOCKED");
+						SmallText(pageX + 300, 650 + extraSpace,"TRACK LOCKED");
 					}
 
-					SmallText(globalVar + 285+17-140, 563 + extraSpace, GameGUI.FormatedTimeString(Unlocks.GetTimeFor(track, Unlocks.Medals.Silver)));
-					SmallText(globalVar + 291, 513 + extraSpace, GameGUI.FormatedTimeString(Unlocks.GetTimeFor(track, Unlocks.Medals.Gold)));
-					SmallText(globalVar + 285-11+140, 583 + extraSpace, GameGUI.FormatedTimeString(Unlocks.GetTimeFor(track, Unlocks.Medals.Bronze)));
+					SmallText(pageX + 285+17-140, 563 + extraSpace, GameGUI.FormatedTimeString(Unlocks.GetTimeFor(track, Unlocks.Medals.Silver)));
+					SmallText(pageX + 291, 513 + extraSpace, GameGUI.FormatedTimeString(Unlocks.GetTimeFor(track, Unlocks.Medals.Gold)));
+					SmallText(pageX + 285-11+140, 583 + extraSpace, GameGUI.FormatedTimeString(Unlocks.GetTimeFor(track, Unlocks.Medals.Bronze)));
 
 					Color mainTxt = new Color(1,1,1,0.5f);
 					Color shadow = new Color(0,0,0,0.5f);
-					SmallestText(globalVar + 291, 533 + extraSpace, Unlocks.GetCreditsForMEdalAndLevel(i, Unlocks.Medals.Gold).ToString("N0") + " Cash", mainTxt, shadow);
-					SmallestText(globalVar + 285+17-140, 588 + extraSpace, Unlocks.GetCreditsForMEdalAndLevel(i, Unlocks.Medals.Silver).ToString("N0") + " Cash", mainTxt, shadow);
-					SmallestText(globalVar + 285-11+140, 603 + extraSpace, Unlocks.GetCreditsForMEdalAndLevel(i, Unlocks.Medals.Bronze).ToString("N0") + " Cash", mainTxt, shadow);
+					SmallestText(pageX + 291, 533 + extraSpace, Unlocks.GetCreditsForMEdalAndLevel(i, Unlocks.Medals.Gold).ToString("N0") + " Cash", mainTxt, shadow);
+					SmallestText(pageX + 285+17-140, 588 + extraSpace, Unlocks.GetCreditsForMEdalAndLevel(i, Unlocks.Medals.Silver).ToString("N0") + " Cash", mainTxt, shadow);
+					SmallestText(pageX + 285-11+140, 603 + extraSpace, Unlocks.GetCreditsForMEdalAndLevel(i, Unlocks.Medals.Bronze).ToString("N0") + " Cash", mainTxt, shadow);
 					
 					
 					GUI.color = Color.white;
-					SmallerMidText(globalVar + 542, 482 + extraSpace -8, "LENGTH: ",mainTxt,shadow);
-					SmallerMidText(globalVar + 542, 531 + extraSpace -8, "CORNERS: ",mainTxt,shadow);
-					SmallerMidText(globalVar + 542, 580 + extraSpace -8, "SUGGESTED CAR: ",mainTxt,shadow);
-					SmallerMidText(globalVar + 542, 629 + extraSpace -8, "CASH TO BE EARNED: ",mainTxt,shadow);
+					SmallerMidText(pageX + 542, 482 + extraSpace -8, "LENGTH: ",mainTxt,shadow);
+					SmallerMidText(pageX + 542, 531 + extraSpace -8, "CORNERS: ",mainTxt,shadow);
+					SmallerMidText(pageX + 542, 580 + extraSpace -8, "SUGGESTED CAR: ",mainTxt,shadow);
+					SmallerMidText(pageX + 542, 629 + extraSpace -8, "CASH TO BE EARNED: ",mainTxt,shadow);
 					
-					SmallerMidText(globalVar + 542+205, 482 + extraSpace -8, "TIME: ",mainTxt,shadow);
-					SmallerMidText(globalVar + 542+205, 531 + extraSpace -8, "JUMPS: ",mainTxt,shadow);
+					SmallerMidText(pageX + 542+205, 482 + extraSpace -8, "TIME: ",mainTxt,shadow);
+					SmallerMidText(pageX + 542+205, 531 + extraSpace -8, "JUMPS: ",mainTxt,shadow);
 					mainTxt = Color.white;
 					shadow = Color.black;
-					SmallerMidText(globalVar + 542+110, 482 + extraSpace -8, Unlocks.GetLevelKM(i) + " KM ",mainTxt,shadow);
-					SmallerMidText(globalVar + 542+120, 531 + extraSpace -8, Unlocks.GetLevelCorners(i),mainTxt,shadow);
-					SmallerMidText(globalVar + 542+200, 580 + extraSpace -8, Unlocks.GetRequiredCar(i).ToUpper(),mainTxt,shadow);
+					SmallerMidText(pageX + 542+110, 482 + extraSpace -8, Unlocks.GetLevelKM(i) + " KM ",mainTxt,shadow);
+					SmallerMidText(pageX + 542+120, 531 + extraSpace -8, Unlocks.GetLevelCorners(i),mainTxt,shadow);
+					SmallerMidText(pageX + 542+200, 580 + extraSpace -8, Unlocks.GetRequiredCar(i).ToUpper(),mainTxt,shadow);
 					int extraCash =  Unlocks.GetTotalCreditsForMEdalAndLevel(i, Unlocks.Medals.Gold, Unlocks.GetMedalForLevel(i));
 					string extraCashString = extraCash.ToString("N0");
 					if(!track.available){
 						extraCashString = "-";
 					}
-					SmallerMidText(globalVar + 542+240, 629 + extraSpace -8, ((extraCash == 0)?"COMPLETED":extraCashString) + " ",mainTxt,shadow);
-					SmallerMidText(globalVar + 542+205+60, 482 + extraSpace -8, Unlocks.GetLevelSetting(i).ToUpper(),mainTxt,shadow);
-					SmallerMidText(globalVar + 542+205+110, 531 + extraSpace -8, Unlocks.GetLevelJumps(i),mainTxt,shadow);
+					SmallerMidText(pageX + 542+240, 629 + extraSpace -8, ((extraCash == 0)?"COMPLETED":extraCashString) + " ",mainTxt,shadow);
+					SmallerMidText(pageX + 542+205+60, 482 + extraSpace -8, Unlocks.GetLevelSetting(i).ToUpper(),mainTxt,shadow);
+					SmallerMidText(pageX + 542+205+110, 531 + extraSpace -8, Unlocks.GetLevelJumps(i),mainTxt,shadow);
 					
-					if(locked2){
-						PlainTexture(globalVar + 24, 156 + extraSpace, lockedMedal);
-						GUI.DrawTexture(new Rect(globalVar + 543,234f,levelScreenshot[track.ID].width -3,levelScreenshot[track.ID].height),levelScreenshot[track.ID]);
-						GUI.DrawTexture(new Rect(globalVar + 543,234f,screenShotOverlay.width -3,screenShotOverlay.height),screenShotOverlay);
-						GUI.DrawTexture(new Rect(globalVar + 543,234f,levelScreenshot[track.ID].width - 3,levelScreenshot[track.ID].height),blackPixel);
-						GUI.DrawTexture(new Rect(globalVar + 543,234f,levelScreenshot[track.ID].width - 3,levelScreenshot[track.ID].height),blackPixel);
+					if(trackLocked){
+						PlainTexture(pageX + 24, 156 + extraSpace, lockedMedal);
+						GUI.DrawTexture(new Rect(pageX + 543,234f,levelScreenshot[track.ID].width -3,levelScreenshot[track.ID].height),levelScreenshot[track.ID]);
+						GUI.DrawTexture(new Rect(pageX + 543,234f,screenShotOverlay.width -3,screenShotOverlay.height),screenShotOverlay);
+						GUI.DrawTexture(new Rect(pageX + 543,234f,levelScreenshot[track.ID].width - 3,levelScreenshot[track.ID].height),blackPixel);
+						GUI.DrawTexture(new Rect(pageX + 543,234f,levelScreenshot[track.ID].width - 3,levelScreenshot[track.ID].height),blackPixel);
 						if(reversedTrack){//(R)
 							GUI.color = new Color(1,1,1, 0.2f);
-							SmallestText(globalVar  + 739, 470f, "(R) = Reversed", Color.white, Color.black);
+							SmallestText(pageX  + 739, 470f, "(R) = Reversed", Color.white, Color.black);
 							GUI.color = Color.white;
 						}
 						if(!track.available){//not available in webplayer
-							SmallestText(globalVar  + 747, 360f, "This track is only available in the\n    mobile version of the game.", Color.white, Color.black);
+							SmallestText(pageX  + 747, 360f, "This track is only available in the\n    mobile version of the game.", Color.white, Color.black);
 						}else{
-							GUI.DrawTexture(new Rect(globalVar + 570, 303, unlockTrackButton.width, unlockTrackButton.height), unlockTrackButton);
-							SmallestText(globalVar  + 738, 410f, "Bronze medal in " + Unlocks.GetLevelName(i-1) + " required\n       or unlock now for " + (cost).ToString("N0") + " Cash.", Color.white, Color.black);
-							if(popupState == PopupState.none && GUI.Button(new Rect(globalVar + 543,234f,levelScreenshot[track.ID].width -3,levelScreenshot[track.ID].height), string.Empty, nullStyle) && !HasJustScrolled()){
+							GUI.DrawTexture(new Rect(pageX + 570, 303, unlockTrackButton.width, unlockTrackButton.height), unlockTrackButton);
+							SmallestText(pageX  + 738, 410f, "Bronze medal in " + Unlocks.GetLevelName(i-1) + " required\n       or unlock now for " + (cost).ToString("N0") + " Cash.", Color.white, Color.black);
+							if(popupState == PopupState.none && GUI.Button(new Rect(pageX + 543,234f,levelScreenshot[track.ID].width -3,levelScreenshot[track.ID].height), string.Empty, nullStyle) && !HasJustScrolled()){
 								
 								MINEVELAnalyticsLayer.TrackEvent ("Scene_Track_Buy_Button_Press","track", (i+1) +  "");
 
@@ -815,14 +815,14 @@ public class MainMenu : MonoBehaviour {
 						}
 					}else{
 
-						GUI.DrawTexture(new Rect(globalVar + 543,234f,levelScreenshot[track.ID].width -3,levelScreenshot[track.ID].height),levelScreenshot[track.ID]);
-						GUI.DrawTexture(new Rect(globalVar + 543,234f,screenShotOverlay.width -3,screenShotOverlay.height),screenShotOverlay);
+						GUI.DrawTexture(new Rect(pageX + 543,234f,levelScreenshot[track.ID].width -3,levelScreenshot[track.ID].height),levelScreenshot[track.ID]);
+						GUI.DrawTexture(new Rect(pageX + 543,234f,screenShotOverlay.width -3,screenShotOverlay.height),screenShotOverlay);
 						if(canPlayTrack){
 
 							if(TextureFeedback("trackImage",null, blackPixel) != null){
-								GUI.DrawTexture(new Rect(globalVar + 543,234f,levelScreenshot[track.ID].width -3,levelScreenshot[track.ID].height), TextureFeedback("trackImage",null, blackPixel), ScaleMode.StretchToFill);
+								GUI.DrawTexture(new Rect(pageX + 543,234f,levelScreenshot[track.ID].width -3,levelScreenshot[track.ID].height), TextureFeedback("trackImage",null, blackPixel), ScaleMode.StretchToFill);
 							}
-							if(popupState == PopupState.none && GUI.Button(new Rect(globalVar + 543,234f,levelScreenshot[track.ID].width -3,levelScreenshot[track.ID].height), string.Empty, nullStyle)  && !HasJustScrolled()){
+							if(popupState == PopupState.none && GUI.Button(new Rect(pageX + 543,234f,levelScreenshot[track.ID].width -3,levelScreenshot[track.ID].height), string.Empty, nullStyle)  && !HasJustScrolled()){
 								ClickSound();
 								ClickedTexture("trackImage");
 								StartCoroutine(SelectTrack(track,reversedTrack));
@@ -831,19 +831,19 @@ public class MainMenu : MonoBehaviour {
 
 					}
 				}else{//highscores
-					CenterTexture(globalVar + 512, 415 + extraSpace, trackselect_highscores);
-					GUI.DrawTexture(new Rect(globalVar  + 364, 267, highscoreLine.width, highscoreLine.height), highscoreLine);
-					GUI.DrawTexture(new Rect(globalVar  + 661, 267, highscoreLine.width, highscoreLine.height), highscoreLine);
+					CenterTexture(pageX + 512, 415 + extraSpace, trackselect_highscores);
+					GUI.DrawTexture(new Rect(pageX  + 364, 267, highscoreLine.width, highscoreLine.height), highscoreLine);
+					GUI.DrawTexture(new Rect(pageX  + 661, 267, highscoreLine.width, highscoreLine.height), highscoreLine);
 					
 					
-					GUI.DrawTexture(new Rect(globalVar  + 178, 230, local.width, local.height), local);
-					GUI.DrawTexture(new Rect(globalVar  + 468, 230, friends.width, friends.height), friends);
-					GUI.DrawTexture(new Rect(globalVar  + 765, 230, world.width, world.height), world);
+					GUI.DrawTexture(new Rect(pageX  + 178, 230, local.width, local.height), local);
+					GUI.DrawTexture(new Rect(pageX  + 468, 230, friends.width, friends.height), friends);
+					GUI.DrawTexture(new Rect(pageX  + 765, 230, world.width, world.height), world);
 
-					highscoreScrollPos1 = ShowHighscore(new Rect(globalVar  + 77, 270, 289, 426), i, HighscoreOptions.Local, Leaderboards.localScoreArray[i], highscoreScrollPos1);
+					highscoreScrollPos1 = ShowHighscore(new Rect(pageX  + 77, 270, 289, 426), i, HighscoreOptions.Local, Leaderboards.localScoreArray[i], highscoreScrollPos1);
 					if(isChallengesEnabled){
-						GUI.DrawTexture(new Rect(globalVar  + 370, 631, challengeButton.width, challengeButton.height),TextureFeedback(challengeButton,challengeButtonPressed), ScaleMode.ScaleAndCrop);
-						if(popupState == PopupState.none && GUI.Button(new Rect(globalVar  + 370, 631, challengeButton.width, challengeButton.height),string.Empty,nullStyle)){
+						GUI.DrawTexture(new Rect(pageX  + 370, 631, challengeButton.width, challengeButton.height),TextureFeedback(challengeButton,challengeButtonPressed), ScaleMode.ScaleAndCrop);
+						if(popupState == PopupState.none && GUI.Button(new Rect(pageX  + 370, 631, challengeButton.width, challengeButton.height),string.Empty,nullStyle)){
 							MINEVELAnalyticsLayer.TrackEvent ("Scene_Track_ChallengeFriend_Button_Press","track", (i+1) +  "");
 
 							ClickedTexture(challengeButton);
@@ -854,17 +854,17 @@ public class MainMenu : MonoBehaviour {
 					}
 
 					if(Unlocks.WeHaveFriendsOrWorldHighscore()){
-						highscoreScrollPos2 = ShowHighscore(new Rect(globalVar  + 370, 270, 293, 370), i, HighscoreOptions.Friends, Leaderboards.friendsScoreArray[i], highscoreScrollPos2);
-						highscoreScrollPos3 = ShowHighscore(new Rect(globalVar  + 667, 270, 291, 430), i, HighscoreOptions.World, Leaderboards.worldScoreArray[i], highscoreScrollPos3);
+						highscoreScrollPos2 = ShowHighscore(new Rect(pageX  + 370, 270, 293, 370), i, HighscoreOptions.Friends, Leaderboards.friendsScoreArray[i], highscoreScrollPos2);
+						highscoreScrollPos3 = ShowHighscore(new Rect(pageX  + 667, 270, 291, 430), i, HighscoreOptions.World, Leaderboards.worldScoreArray[i], highscoreScrollPos3);
 					}else{
-						GUI.DrawTexture(new Rect(globalVar  + 370,268, 291, 429), blackPixel);
-						GUI.DrawTexture(new Rect(globalVar  + 667,268, 289, 429), blackPixel);
+						GUI.DrawTexture(new Rect(pageX  + 370,268, 291, 429), blackPixel);
+						GUI.DrawTexture(new Rect(pageX  + 667,268, 289, 429), blackPixel);
 
-						GUI.DrawTexture(new Rect(globalVar  + 944, 687, hackEdge.width, hackEdge.height),hackEdge);
+						GUI.DrawTexture(new Rect(pageX  + 944, 687, hackEdge.width, hackEdge.height),hackEdge);
 						string description = "NOT AVAILABLE";
 						GUI.color = new Color(1,1,1,0.9f);
-						StyledText(512 + globalVar,318,description,skin.FindStyle("HighscoreText"),2, new Color(0.6f,0.6f,0.6f,0.6f), new Color(0,0,0,0.6f));
-						StyledText(806 + globalVar,318,description,skin.FindStyle("HighscoreText"),2, new Color(0.6f,0.6f,0.6f,0.6f), new Color(0,0,0,0.6f));
+						StyledText(512 + pageX,318,description,skin.FindStyle("HighscoreText"),2, new Color(0.6f,0.6f,0.6f,0.6f), new Color(0,0,0,0.6f));
+						StyledText(806 + pageX,318,description,skin.FindStyle("HighscoreText"),2, new Color(0.6f,0.6f,0.6f,0.6f), new Color(0,0,0,0.6f));
 						GUI.color = Color.white;
 					}
 				}
@@ -1178,7 +1178,7 @@ public class MainMenu : MonoBehaviour {
 		bool movingBlockTemp = tempLockTrackSelect && menuState == MainMenuState.selectTrack;
 		bool movingBlockTempPageDotClick = overrideGoToPage != -1;
 
-		if(Tutorial.DoingTutorial() && (int)Tutorial.state <= (int)TutorialState.TrackWindow){
+		if(Tutorial.DoingTutorial() && Tutorial.state <= TutorialState.TrackWindow){
 			physicsBlock = true;
 		}
 
@@ -1246,7 +1246,7 @@ public class MainMenu : MonoBehaviour {
 					}
 					if(Mathf.Abs(newVal - lerpVal) < 5){
 						if(lastPageVisit != level){
-							lastPageVisit = (int)level;
+							lastPageVisit = level;
 						}
 						overrideGoToPage = -1;
 					}
@@ -1353,7 +1353,7 @@ public class MainMenu : MonoBehaviour {
 		}
 
 
-		if(!Tutorial.DoingTutorial() || (int)Tutorial.state > (int)TutorialState.TrackWindow){
+		if(!Tutorial.DoingTutorial() || Tutorial.state > TutorialState.TrackWindow){
 			if(level != 0){
 				GUI.DrawTexture(new Rect(0f, 390f, trackselect_ArrowLeft.width, trackselect_ArrowLeft.height),TextureFeedback(trackselect_ArrowLeft,trackselect_ArrowLeftPressed),ScaleMode.ScaleAndCrop);
 				if(popupState == PopupState.none && GUI.Button(new Rect(0f,390f,trackselect_ArrowLeft.width,trackselect_ArrowLeft.height),string.Empty,nullStyle)){
@@ -1443,10 +1443,10 @@ public class MainMenu : MonoBehaviour {
 			
 				GUI.DrawTexture(new Rect(693, 100, carSelect_NitroEmpty.width, carSelect_NitroEmpty.height), carSelect_NitroEmpty);
 				
-				float uvOffset = (float)((selectedCar.minNitro * 13) + 163) / (float)carSelect_NitroFilled.width;
+				float uvOffset = (float)((selectedCar.minNitro * 13) + 163) / carSelect_NitroFilled.width;
 				GUI.DrawTextureWithTexCoords(new Rect(744 + (9 - selectedCar.minNitro) * 13, 100, carSelect_NitroFilled.width, carSelect_NitroFilled.height), carSelect_NitroFilled, new Rect(1-uvOffset,0,1,1));
 				
-				float percentage = (float)(51 + (9 - selectedCar.maxNitro) * 13) / (float)carSelect_NitroCap.width;
+				float percentage = (float)(51 + (9 - selectedCar.maxNitro) * 13) / carSelect_NitroCap.width;
 				GUI.DrawTextureWithTexCoords(new Rect(693, 100, carSelect_NitroCap.width * percentage, carSelect_NitroCap.height), carSelect_NitroCap, new Rect(0,0,percentage,1));
 
 				StyledText(734, 136, "NITRO " + selectedCar.minNitro + "/" + selectedCar.maxNitro, skin.FindStyle("LeftSmall"), 0);
@@ -1492,7 +1492,7 @@ public class MainMenu : MonoBehaviour {
 			}
 		}
 		
-		if(!Tutorial.DoingTutorial() || (int)Tutorial.state > (int)TutorialState.TrackWindow){	
+		if(!Tutorial.DoingTutorial() || Tutorial.state > TutorialState.TrackWindow){	
 			
 			int dotStart = guiScaleWidth /2 - ((dotWhite.width + 10 ) * maxLevel/2);
 			for(int i = 0; i < maxLevel; i++){
@@ -1527,9 +1527,9 @@ public class MainMenu : MonoBehaviour {
 
 	int ReturnColor(int color){
 		if(color < 0){
-			return 15+color;
+			return MainMenuCarSpawner.CAR_COLORS+color;
 		}
-		return color%15;
+		return color%MainMenuCarSpawner.CAR_COLORS;
 	}
 	
 	bool CanAffordCar(CarStats thisCar){
@@ -1580,7 +1580,7 @@ public class MainMenu : MonoBehaviour {
 		}
 		
 		
-		float percentage = (((float)level)/9.0f);
+		float percentage = level/9.0f;
 		float textureWidth = 11 + ((upgradeBar_Fill.width-22)) * percentage;
 		Rect positionRect = new Rect(x,y,textureWidth,upgradeBar_Fill.height);
 		
@@ -1589,9 +1589,9 @@ public class MainMenu : MonoBehaviour {
 		PlainTexture(x + 30, y+8, upgradeBar_Overlay);
 		
 		if(maxLevel < 9){
-			percentage = (((float)maxLevel)/9.0f);
+			percentage = maxLevel/9.0f;
 			positionRect = new Rect(x + 9 + (25 * maxLevel) ,y,(9-maxLevel) * 25 - 5, upgradeBar_Fill.height);
-			GUI.DrawTextureWithTexCoords(positionRect, upgradeBar_Fill_NOTAvailable, new Rect(0,0,((float)(9-maxLevel))/9.0f,1));
+			GUI.DrawTextureWithTexCoords(positionRect, upgradeBar_Fill_NOTAvailable, new Rect(0,0,(9-maxLevel)/9.0f,1));
 		}
 		
 		int cost = level * (Unlocks.upgradeCost_baseMultiplayer + (carStats.ID * Unlocks.upgradeCost_carNrMultiplayer));
@@ -2154,10 +2154,9 @@ public class MainMenu : MonoBehaviour {
 			
 			header = "WELCOME TO HIGHWAY RALLY!";
 			
-			string text = string.Empty;
+			string text = "Enter your racer name:";
 			
 			
-			text = "Enter your racer name:";
 
 			GUI.color = Color.black;
 			StyledText(244, 144,text,skin.FindStyle("PopupText"),0);
@@ -2395,8 +2394,8 @@ public class MainMenu : MonoBehaviour {
 		}else{
 			useGUILayout = false;
 		}
-		Matrix4x4 nguiStretch = Matrix4x4.TRS(Vector3.zero, Quaternion.identity, new Vector3 (1.0f * Screen.width/guiScaleWidth, 1.0f * Screen.height/guiScaleHeight,1)); //stretch gui
-		GUI.matrix = nguiStretch;
+		Matrix4x4 guiStretch = Matrix4x4.TRS(Vector3.zero, Quaternion.identity, new Vector3 (1.0f * Screen.width/guiScaleWidth, 1.0f * Screen.height/guiScaleHeight,1)); //stretch gui
+		GUI.matrix = guiStretch;
 		GUI.skin = skin;
 		//Main menu
 		if(menuState == MainMenuState.main) {
@@ -2428,9 +2427,9 @@ public class MainMenu : MonoBehaviour {
 		if(menuState != MainMenuState.loadingScreen){
 			ShowMainMenuAchievements();
 		}
-		if(bla > 0.01){
-			bla -= Time.deltaTime * 4;
-			GUI.color = new Color(0,0,0,bla);
+		if(fadeInAlpha > 0.01){
+			fadeInAlpha -= Time.deltaTime * 4;
+			GUI.color = new Color(0,0,0,fadeInAlpha);
 			GUI.DrawTexture(new Rect(-10, -10, 4000, 4000), trackSelect_BG, ScaleMode.StretchToFill);
 			GUI.color = Color.white;
 		}
