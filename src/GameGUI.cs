@@ -101,13 +101,11 @@ public class GameGUI : MonoBehaviour {
 		PlayerVehicle = GameObject.FindGameObjectWithTag("Player").transform;
 		
 		//background audioStart
-		string loop = string.Empty;
 		int ra = UnityEngine.Random.Range(1, 8);
-		loop = "Loop 0" + ra;
+		string loop = "Loop 0" + ra;
 		
 		//intro audio
-		string intro = string.Empty;
-		intro = "Intro 0" + ra;
+		string intro = "Intro 0" + ra;
 		
 		transform.parent.audio.clip = (AudioClip)Resources.Load(loop, typeof(AudioClip));
 		introSource.clip = (AudioClip)Resources.Load(intro, typeof(AudioClip));
@@ -425,16 +423,16 @@ public class GameGUI : MonoBehaviour {
 	}
 	private void SetMapLocator(Transform targetVehicle, UISprite sprite){
 		
-		Vector3 testVec = (targetVehicle.position - Locator1WorldPos);
-		Vector3 testVec2 = (Locator2WorldPos - Locator1WorldPos);
-		Vector3 testVec3 = (Locator2ScreenPos - Locator1ScreenPos);
+		Vector3 fromLocator1 = (targetVehicle.position - Locator1WorldPos);
+		Vector3 worldSpan = (Locator2WorldPos - Locator1WorldPos);
+		Vector3 screenSpan = (Locator2ScreenPos - Locator1ScreenPos);
 		
-		float a = testVec.x / testVec2.x;
-		float b = testVec.z / testVec2.z;
+		float a = fromLocator1.x / worldSpan.x;
+		float b = fromLocator1.z / worldSpan.z;
 		
 		
 		
-		sprite.transform.localPosition = new Vector3(Locator1ScreenPos.x + a * testVec3.x, Locator1ScreenPos.y + b * testVec3.y, Locator1ScreenPos.z);
+		sprite.transform.localPosition = new Vector3(Locator1ScreenPos.x + a * screenSpan.x, Locator1ScreenPos.y + b * screenSpan.y, Locator1ScreenPos.z);
 		
 	}
 	
