@@ -113,15 +113,14 @@ public class RecordCar : MonoBehaviour {
 	/// bottom 0.3 above the ground moves the children down by 0.3.
 	/// </summary>
 	void HeightFix() {
-		Transform fLeftWheel = ghostWheels[0].root;
+		Transform ghostRoot = ghostWheels[0].root;
 		Renderer wheelRenderer = ghostWheels[0].GetComponentInChildren<Renderer>();
 		RaycastHit hit;
-		Physics.Raycast(fLeftWheel.position + new Vector3(0f, 0.5f, 0f), -Vector3.up, out hit);
-		float distLeftWheel = wheelRenderer.bounds.min.y - hit.point.y;
-		float distRightWheel = -distLeftWheel;
+		Physics.Raycast(ghostRoot.position + new Vector3(0f, 0.5f, 0f), -Vector3.up, out hit);
+		float wheelGap = wheelRenderer.bounds.min.y - hit.point.y;
 		
-		foreach (Transform wheel in fLeftWheel) {
-			wheel.position += new Vector3(0f, distRightWheel, 0f);
+		foreach (Transform child in ghostRoot) {
+			child.position += new Vector3(0f, -wheelGap, 0f);
 		}
 	}
 
@@ -278,7 +277,7 @@ public class RecordCar : MonoBehaviour {
 			}
 		}
 		// The time of the last x-position key is taken as the recording's length.
-		float timeFromCurveToHowTheGameGoesThrough = loadedposCurves[0].keys[loadedposCurves[0].length-1].time;
+		float recordingLength = loadedposCurves[0].keys[loadedposCurves[0].length-1].time;
 
 		//challenge time injection
 		if (Unlocks.GetCurrentTrack().legacyHighscoreID != MINEVELSocialPlugins.challengeTrack0Format) {
@@ -289,7 +288,7 @@ public class RecordCar : MonoBehaviour {
 			Debug.Log("Challenge started ingame: " + ghostGoalTime);
 		}
 		//player scaling
-		ghostScale = timeFromCurveToHowTheGameGoesThrough / (ghostGoalTime);
+		ghostScale = recordingLength / ghostGoalTime;
 	}
 	float ghostGoalTime;
 }
