@@ -38,14 +38,14 @@ public class CarInput : MonoBehaviour
 	static Rect BoundsToScreenRect(Camera cam, Bounds bounds)
 	{
 		
-		// Get mesh origin and farthest extent (this works best with simple convex meshes)
-		Vector3 v3Center = bounds.center + bounds.extents;
-		Vector3 v3Extents = bounds.center - bounds.extents;
+		// Get the farthest and the nearest corner (this works best with simple convex meshes)
+		Vector3 v3Max = bounds.center + bounds.extents;
+		Vector3 v3Min = bounds.center - bounds.extents;
 		// Project to screen space
-		v3Center = cam.WorldToScreenPoint( v3Center );
-		v3Extents = cam.WorldToScreenPoint( v3Extents );
+		v3Max = cam.WorldToScreenPoint( v3Max );
+		v3Min = cam.WorldToScreenPoint( v3Min );
 		
-		return new Rect( v3Extents.x, v3Extents.y, v3Center.x - v3Extents.x, v3Center.y - v3Extents.y);
+		return new Rect( v3Min.x, v3Min.y, v3Max.x - v3Min.x, v3Max.y - v3Min.y);
 	}
 
 	
@@ -111,7 +111,7 @@ public class CarInput : MonoBehaviour
 		// Away from mobile, the ResetCar and ChangeCamera HUD buttons are removed.
 		if(!HWRUtils.IsMobile())
 		{
-			UIAnchor a = (UIAnchor)hudAnchor.FindChild("Anchor_TopLeft").GetComponent<UIAnchor>();
+			UIAnchor a = hudAnchor.FindChild("Anchor_TopLeft").GetComponent<UIAnchor>();
 			Transform t = a.transform.FindChild("ResetCar");
 			Destroy(t.gameObject);
 			t = a.transform.FindChild("ChangeCamera");
@@ -185,9 +185,7 @@ public class CarInput : MonoBehaviour
 		// keyboard axis is added on top, so the sum can reach 2.
 		if(!useButtonControls)
 		{
-			float target = 0;
-			
-			target = Input.acceleration.x * 2;
+			float target = Input.acceleration.x * 2;
 			
 			
 			
@@ -290,7 +288,7 @@ public class CarInput : MonoBehaviour
         // In tilt mode steering is already marked valid, so this fallback applies only to button
         // mode with no steering button held.
         if (!validSteeringInput)
-            steeringInput = 0 + Input.GetAxis("Horizontal");
+            steeringInput = Input.GetAxis("Horizontal");
 
         if (!validMotorInput)
 		{

@@ -63,7 +63,7 @@ public class GUITouchScroll : MonoBehaviour  {
 					if (Mathf.Abs(touch.deltaPosition.y) >= 10)
 						scrollVelocity = (int)(touch.deltaPosition.y / touch.deltaTime);
 					
-					timeTouchPhaseEnded = Time.time -0;
+					timeTouchPhaseEnded = Time.time;
 				}
 			}
 			else
@@ -87,7 +87,7 @@ public class GUITouchScroll : MonoBehaviour  {
 					if (Mathf.Abs(currentDiff) >= 10)
 						scrollVelocity = (int)(currentDiff / Time.deltaTime);
 
-					timeTouchPhaseEnded = Time.time -0;
+					timeTouchPhaseEnded = Time.time;
 				}
 				
 				else if (startedClicking)
