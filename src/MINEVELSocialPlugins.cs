@@ -262,25 +262,21 @@ public class MINEVELSocialPlugins : MonoBehaviour  {
 		facebookPostText = text;
 		facebookPhoto = texture;
 		
-		bool failed = false;
-		if(!failed)
+		if(FacebookAndroid.isSessionValid()==true)
 		{
-			if(FacebookAndroid.isSessionValid()==true)
-			{
-				Debug.Log("TryPostPictureToFacebook PostPictureToFacebook");
-				PostPictureToFacebook();
-			}
-			else
-			{
-				Debug.Log("TryPostPictureToFacebook login");
-				// Wait for a completed login event!
-				string[] facebookPermissions = new string[] { "user_games_activity" };
-				FacebookAndroid.loginWithRequestedPermissions( facebookPermissions );
-				
-				// Shorter failsafe while waiting for login; the six-second StopSpin scheduled by
-				// Spin is still pending as well.
-				Invoke("StopSpin",4);
-			}
+			Debug.Log("TryPostPictureToFacebook PostPictureToFacebook");
+			PostPictureToFacebook();
+		}
+		else
+		{
+			Debug.Log("TryPostPictureToFacebook login");
+			// Wait for a completed login event!
+			string[] facebookPermissions = new string[] { "user_games_activity" };
+			FacebookAndroid.loginWithRequestedPermissions( facebookPermissions );
+			
+			// Shorter failsafe while waiting for login; the six-second StopSpin scheduled by
+			// Spin is still pending as well.
+			Invoke("StopSpin",4);
 		}
 		
 		
@@ -323,10 +319,8 @@ public class MINEVELSocialPlugins : MonoBehaviour  {
 		{
 			string path = FB_userId+"/achievements";
 
-			Dictionary<string, object> dict;
-			Dictionary<string, object> datadata = new Dictionary<string, object>();
-			datadata.Add("achievement", "http://www.game.example/app/achievements/"+achievID+".php");
-			dict = datadata;
+			Dictionary<string, object> dict = new Dictionary<string, object>();
+			dict.Add("achievement", "http://www.game.example/app/achievements/"+achievID+".php");
 			
 			Debug.Log("PostAchievement path="+path+"   FB_userId="+FB_userId+" URL=http://www.game.example/app/achievements/"+achievID+".php");
 			Facebook.instance.post( path, dict, completionHandlerAchievements  );
@@ -884,7 +878,7 @@ public class MINEVELSocialPlugins : MonoBehaviour  {
 		Debug.Log("challengeTrack0Format = "+challengeTrack0Format);
 		
 		// The value is in hundredths of a second: 6543 gives 65.43 s.
-		challengeTime = ((float)challenge.score.value) / 100f;
+		challengeTime = challenge.score.value / 100f;
 		
 		// When the value is zero or less, the time is read from formattedValue instead, parsed as
 		// a TimeSpan.

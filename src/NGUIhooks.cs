@@ -178,7 +178,7 @@ public class NGUIhooks : MonoBehaviour
 		dict["photoSpeed"] = ((int)Speedlight.flashedSpeed).ToString();
 		MINEVELAnalyticsLayer.TrackEvent("Game_Finish_Twitter_Pressed", "track", Unlocks.GetCurrentSceneIdentifier().ToString());
 		Google.analytics.logPageView("Social/TwitterTry");
-		string prettyString = (((int)Speedlight.flashedSpeed)) + " km/h";
+		string prettyString = ((int)Speedlight.flashedSpeed) + " km/h";
 		byte[] bytes = GetSharePhotoBytes();
 		int intSpeed = (int)Speedlight.flashedSpeed;
 		
@@ -198,7 +198,7 @@ public class NGUIhooks : MonoBehaviour
 		dict["photoSpeed"] = ((int)Speedlight.flashedSpeed).ToString();
 		MINEVELAnalyticsLayer.TrackEvent("Game_Finish_FB_Pressed", "track", Unlocks.GetCurrentSceneIdentifier().ToString());
 		Google.analytics.logPageView("Social/FacebookTry");
-		string prettyString = (((int)Speedlight.flashedSpeed)) + " km/h";
+		string prettyString = ((int)Speedlight.flashedSpeed) + " km/h";
 		byte[] bytes = GetSharePhotoBytes();
 		int intSpeed = (int)Speedlight.flashedSpeed;
 		
@@ -383,7 +383,7 @@ public class NGUIhooks : MonoBehaviour
 		OptionsSoundOFF.enabled = val == false;
 		if((Application.platform == RuntimePlatform.Android || Application.platform == RuntimePlatform.IPhonePlayer) == false)
 		{
-			UICheckbox CB = (OptionsMusicOFF.transform.parent.GetComponent<UICheckbox>() as UICheckbox);
+			UICheckbox CB = OptionsMusicOFF.transform.parent.GetComponent<UICheckbox>();
 			if(AudioListener.volume <= 0)
 			{
 				CB.isChecked = false;
@@ -398,7 +398,7 @@ public class NGUIhooks : MonoBehaviour
 	void MusicToggle(bool val)
 	{
 		if(AudioListener.volume <= 0){
-			UICheckbox CB = (OptionsMusicOFF.transform.parent.GetComponent<UICheckbox>() as UICheckbox);
+			UICheckbox CB = OptionsMusicOFF.transform.parent.GetComponent<UICheckbox>();
 			CB.isChecked = false;
 			OptionsMusicOFF.enabled = true;
 			return;
