@@ -204,9 +204,9 @@ public class MainMenuCarSpawner : MonoBehaviour
 			rend.material = blackCarMaterial;
 	}
 	
-	public int GetCarColorNR(CarStats carNum)
+	public int GetCarColorNR(CarStats car)
 	{
-		return carColors[carNum.ID];
+		return carColors[car.ID];
 	}
 	
 	public void NextCarColor(int carNum)

@@ -69,12 +69,12 @@ public class SmoothFollow : MonoBehaviour {
 	public void ChangeFOV(float speedPercent) {
 		// With normal 60, zoomed 100 and speedPercent 0.5, the target FOV is 80. Each call closes
 		// a quarter of the gap, so from 60 the camera moves to 65, and it snaps once within 0.5.
-		float target = currentCameraMode.normalFOV + (currentCameraMode.zoomedFOV-currentCameraMode.normalFOV)*speedPercent;
-		float diff = target - cam.fieldOfView;
+		float targetFOV = currentCameraMode.normalFOV + (currentCameraMode.zoomedFOV-currentCameraMode.normalFOV)*speedPercent;
+		float diff = targetFOV - cam.fieldOfView;
 		if (Mathf.Abs(diff) >= 0.5f) {
 			cam.fieldOfView += diff * 0.25f;
 		} else {
-			cam.fieldOfView = target;
+			cam.fieldOfView = targetFOV;
 		}
 	}
 
